@@ -1,0 +1,273 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Web.UI.WebControls;
+
+using BralaRia.ClassManager;
+using BralaRia.ClassManager.Tool;
+using BralaRia.WebSite.ExUtility;
+
+using BralaRia.ClassManager.BLL;
+using BralaRia.ClassManager.Model;
+
+using Wuqi.Webdiyer;
+
+namespace BralaRia.WebSite.WeiXin
+{
+	/// <summary>
+	/// 类名：MsgReceivelist
+	/// </summary>
+	public partial class MsgReceivelist : BasePage
+	{
+     
+        private string InstanceName = PubConstant.GetAppString("InstanceName");
+
+
+        public string strCommandType = "";
+        public string strCommandResult = "";
+        public string strHangBiaoShi = "";
+        public string domain = "";
+        public string loadpagetime = "";
+        public string classid = "";
+        public string strWhere = "";
+
+		protected void Page_Load( object sender, System.EventArgs e )
+		{
+            DateTime dt = DateTime.Now;
+                if( !this.Page.IsPostBack )
+                {
+                    IsCheckManagerLvl("|00|01|03|", "", "");
+                    bindData();
+                }
+
+                classid = GetRequestValue("classid");
+
+                strCommandType = GetRequestValue("CommandType");
+
+                switch ( strCommandType.ToLower() )
+                {
+                    case "edit":
+                        strCommandResult = "";
+                        break;
+                    case "del":
+                        strCommandResult = DelRecords();
+                        break;
+                }
+                domain = Domain;
+
+                DateTime dt2 = DateTime.Now;
+                TimeSpan tm = dt2 - dt;
+                loadpagetime = tm.TotalMilliseconds.ToString();
+		}
+
+
+        #region 数据
+
+        /// <summary>
+        /// 帮定数据列表
+        /// </summary>
+        private void bindData()
+        {
+
+            strWhere = " siteid=" + SiteId;
+
+            if (DropDownList1.SelectedValue.Trim() != "")
+            {
+                strWhere += " and msgType = " + int.Parse(DropDownList1.SelectedValue.Trim());
+            }
+
+           
+            if (keyword.Text.Trim() != "")
+            {
+                strWhere += " and content like '%" + ToHtm(keyword.Text.Trim()).Replace("'", "''") + "%' ";
+            }
+
+            if ( toweixinID.Text.Trim() != "")
+            {
+                strWhere += " and weixinID ='" + ToHtm(toweixinID.Text.Trim()).Replace("'", "''") + "' ";
+            }
+
+
+            string strOrderColunmName = "id";
+            string strOrderType = "1";
+            if (this.ViewState["OrderColunmName"] != null && this.ViewState["OrderColunmName"].ToString() != "")
+            {
+                strOrderColunmName = this.ViewState["OrderColunmName"].ToString();
+            }
+
+            if (this.ViewState["OrderType"] != null && this.ViewState["OrderType"].ToString() != "")
+            {
+                strOrderType = this.ViewState["OrderType"].ToString();
+            }
+            else
+            {
+                this.ViewState["OrderType"] = strOrderType;
+            }
+            wap_weixin_ReceiveMsg_BLL bll = new wap_weixin_ReceiveMsg_BLL(InstanceName);
+            long RecordCount = bll.GetListCount(strWhere);
+
+            AspNetPager1.RecordCount = System.Convert.ToInt32(RecordCount);
+            AspNetPager1.PageSize = System.Convert.ToInt32(PageSize);
+
+            DataGrid1.DataSource = bll.GetList(AspNetPager1.PageSize, AspNetPager1.CurrentPageIndex, strWhere, "", strOrderColunmName, RecordCount, Convert.ToInt32(strOrderType));
+
+
+            DataGrid1.DataBind();
+
+            tb_pagecount.Text = AspNetPager1.PageSize.ToString();
+            tb_page.Text = AspNetPager1.CurrentPageIndex.ToString();
+        }
+
+        #endregion
+
+
+        /// <summary>
+        /// 删除数据
+        /// </summary>
+        private string DelRecords()
+        {
+            string strError = "";
+
+            string Shis = GetRequestValue("hidHangBiaoShis");
+            if (Shis != "")
+            {
+                string[] arrID = Shis.Split(',');
+
+                if (arrID != null && arrID.Length > 0)
+                {
+                    try
+                    {
+                        SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
+                        conn.Open();
+                        for (int i = 0; i < arrID.Length; i++)
+                        {
+                            SqlCommand cmd = new SqlCommand("delete from wap_weixin_ReceiveMsg where siteid="+SiteId+" and id= " + long.Parse(arrID[i]), conn);
+                            cmd.ExecuteNonQuery();
+                        }
+                        conn.Close();
+                    }
+                    catch (System.Exception ex)
+                    {
+                        strError = ex.Message;
+                    }
+                    finally
+                    {
+                    }
+
+                    MessageBox.Show(this, "删除成功！");
+                    bindData();
+                }
+            }
+            return strError;
+        }
+
+        /// <summary>
+        /// 搜索
+        /// </summary>
+        protected void bt_DoSearch_Click(object sender, System.EventArgs e)
+        {
+            bindData();
+        }
+
+        #region 排序
+
+
+
+        /// <summary>
+        /// 表格排序
+        /// </summary>
+        protected void DataGrid1_SortCommand(object source, DataGridSortCommandEventArgs e)
+        {
+            if (this.ViewState["OrderColunmName"] != null && this.ViewState["OrderColunmName"].ToString() != "")
+            {
+                if (this.ViewState["OrderColunmName"].ToString() == e.SortExpression)
+                {
+                    if (this.ViewState["OrderType"].ToString() == "0")
+                    {
+                        this.ViewState["OrderType"] = "1";
+                    }
+                    else
+                    {
+                        this.ViewState["OrderType"] = "0";
+                    }
+                }
+            }
+            this.ViewState["OrderColunmName"] = e.SortExpression;
+            bindData();
+        }
+        #endregion
+
+        protected void AspNetPager1_PageChanged(object src, Wuqi.Webdiyer.PageChangedEventArgs e)
+        {
+            AspNetPager1.CurrentPageIndex = e.NewPageIndex;
+            tb_page.Text = e.NewPageIndex.ToString();
+            tb_pagecount.Text = AspNetPager1.PageSize.ToString();
+            bindData(); 
+        }
+
+        #region 处理函数
+        protected void bt_go_Click(object sender, System.EventArgs e)
+        {
+            int i = 0;
+            if (!int.TryParse(tb_page.Text.Trim(), out i))
+            {
+                MessageBox.Show(this, "请在转到处输入数值！");
+                return;
+            }
+            if (!int.TryParse(tb_pagecount.Text.Trim(), out i))
+            {
+                MessageBox.Show(this, "请在页数处输入数值！");
+                return;
+            }
+            if (tb_pagecount.Text.Trim() != "")
+            {
+                if (AspNetPager1.PageSize != System.Convert.ToInt32(tb_pagecount.Text.Trim()))
+                {
+                    AspNetPager1.PageSize = System.Convert.ToInt32(tb_pagecount.Text.Trim());
+                    PageSize = AspNetPager1.PageSize.ToString();
+                }
+            }
+            if (tb_page.Text.Trim() != "")
+            {
+                AspNetPager1.CurrentPageIndex = System.Convert.ToInt32(tb_page.Text.Trim());
+            }
+            bindData();
+        }
+
+        #endregion
+        public string GetDefault(string str)
+        {
+            if (str == "1")
+            {
+                return "<img src=\"images/default.gif\" alt=\"默认消息\"/>";
+            }
+            return "";
+          
+        }
+
+        public string GetShowPic(string str)
+        {
+            if (str != "")
+            {
+                return "<img src=\"" + str + "\" alt=\"图\"/>";
+            }
+
+            return "";
+        }
+
+        public string GetHeadImg(string head)
+        {
+            if (!head.StartsWith("http"))
+            {
+                if (head == "")
+                {
+                    head = "64.gif";
+                }
+                return "/bbs/head/" + head;
+            }
+
+            return head;
+        }
+
+    }
+}

@@ -1,0 +1,15 @@
+namespace BralaRia.WebSite.WeiXin
+{
+    public partial class addModTXT
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+
+        protected global::System.Web.UI.WebControls.TextBox title;
+
+        protected global::System.Web.UI.WebControls.TextBox keyword;
+
+        protected global::System.Web.UI.WebControls.DropDownList DropDownList2;
+
+        protected global::System.Web.UI.WebControls.Button bt_ok;
+    }
+}

@@ -1,0 +1,5 @@
+using BralaRia.WebSite.ExUtility;
+
+namespace BralaRia.WebSite.WeiXin
+{
+}

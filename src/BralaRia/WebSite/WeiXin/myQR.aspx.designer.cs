@@ -1,0 +1,7 @@
+namespace BralaRia.WebSite.WeiXin
+{
+    public partial class myQR
+    {
+        protected global::System.Web.UI.HtmlControls.HtmlForm form1;
+    }
+}
