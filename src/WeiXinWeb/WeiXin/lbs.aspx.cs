@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using BralaRia.ClassManager;
 using BralaRia.ClassManager.DBUtility;
 using BralaRia.ClassManager.Tool;
-using BralaRia.WebSite.ExEntity;
 using BralaRia.WebSite.ExUtility;
 
 namespace WeiXinWeb.WeiXin

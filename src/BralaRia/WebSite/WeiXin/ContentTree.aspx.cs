@@ -6,12 +6,10 @@ using System.Web.UI.WebControls;
 
 using System.Data.SqlClient;
 using BralaRia.ClassManager;
-using BralaRia.ClassManager.Admin;
 using BralaRia.ClassManager.Tool;
 using BralaRia.WebSite.ExUtility;
 using BralaRia.ClassManager.BLL;
 using BralaRia.ClassManager.Model;
-using BralaRia.ClassManager.Tree;
 
 namespace BralaRia.WebSite.weixin
 {

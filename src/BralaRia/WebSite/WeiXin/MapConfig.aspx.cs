@@ -9,7 +9,6 @@ using BralaRia.ClassManager.BLL;
 using BralaRia.ClassManager.Model;
 using BralaRia.ClassManager.Tool;
 using BralaRia.WebSite.ExUtility;
-using BralaRia.ClassManager.BLL.kl;
 using System.Data.SqlClient;
 
 namespace BralaRia.WebSite.WeiXin

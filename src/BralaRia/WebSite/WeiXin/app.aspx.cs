@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 
 using System.Data.SqlClient;
 using BralaRia.ClassManager;
-using BralaRia.ClassManager.Admin;
 using BralaRia.ClassManager.Tool;
 using BralaRia.WebSite.ExUtility;
 

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using BralaRia.ClassManager;
 using BralaRia.ClassManager.DBUtility;
 using BralaRia.ClassManager.Tool;
-using BralaRia.WebSite.ExEntity;
 using BralaRia.WebSite.ExUtility;
 
 namespace BralaRia.WebSite.WeiXin

@@ -1,0 +1,35 @@
+using System.Web;
+using System.Web.UI;
+using BralaRia.ClassManager.Tool;
+
+namespace BralaRia.WebSite
+{
+    /// <summary>
+    /// 访客页面基类
+    /// </summary>
+    public class PageWap : Page
+    {
+        /// <summary>
+        /// 请求的网站ID，不是数字时为 0
+        /// </summary>
+        public string siteid
+        {
+            get { return WapTool.IsNumeric(GetRequestValue("siteid")) ? GetRequestValue("siteid") : "0"; }
+        }
+
+        public string GetRequestValue(string name)
+        {
+            return Request.QueryString[name] ?? Request.Form[name] ?? "";
+        }
+
+        /// <summary>
+        /// 显示提示并结束
+        /// </summary>
+        public void ShowTipInfo(string tip, string backurl)
+        {
+            Response.Write("<html><head><meta charset=\"utf-8\"/></head><body><div class=\"tip\">" + tip + "</div>"
+                + (backurl == "" ? "" : "<a href=\"" + HttpUtility.HtmlAttributeEncode(backurl) + "\">返回</a>") + "</body></html>");
+            Response.End();
+        }
+    }
+}
