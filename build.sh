@@ -3,6 +3,6 @@
 set -e
 cd "$(dirname "$0")"
 for p in src/BralaRia/WebSite/WebSite.csproj stubs/SqlServer stubs/WeixinApi; do
-    [ -e "$p" ] && dotnet build -nologo -v q "$p"
+    [ -e "$p" ] && dotnet build -nologo -v q -clp:NoSummary "$p"
 done
 exit 0
