@@ -9,7 +9,7 @@ public class SiteCollection : ICollectionFixture<SiteFixture> { }
 
 /// <summary>
 /// Starts the site with start.sh on a fresh database, adds the users no page creates
-/// (a level 02 member of site 1, a level 01 manager of each site 2 to 6; password "pass"), stops it after.
+/// (a level 02 member of site 1, a level 01 manager of each site 2 to 9; password "pass"), stops it after.
 /// </summary>
 public class SiteFixture : IDisposable
 {
@@ -29,7 +29,7 @@ public class SiteFixture : IDisposable
         if (line == null) throw new InvalidOperationException("start.sh did not start the site");
         string pass = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes("pass")));
         Sql("insert into [user] (siteid, username, nickname, password, managerlvl) values (1, 'member', 'member', '" + pass + "', '02')");
-        for (int site = 2; site <= 6; site++)
+        for (int site = 2; site <= 9; site++)
             Sql("insert into [user] (siteid, username, nickname, password, managerlvl) values (" + site + ", 'manager" + site + "', 'manager', '" + pass + "', '01')");
     }
 
