@@ -425,7 +425,7 @@ namespace WeiXinWeb.WeiXin
                 BralaRia.ClassManager.BLL.wap_weixin_Config_BLL Configbll = new BralaRia.ClassManager.BLL.wap_weixin_Config_BLL(InstanceName);
                 Configmodel = Configbll.GetModel(rVo.siteid);
                 Senparc.Weixin.MP.Entities.AccessTokenResult result = Senparc.Weixin.MP.CommonAPIs.CommonApi.GetToken(Configmodel.AppId, Configmodel.AppSecret, "client_credential");
-                Senparc.Weixin.MP.AdvancedAPIs.UserInfoJson UserInfoModel = Senparc.Weixin.MP.AdvancedAPIs.User.Info(result.access_token, weixinID);
+                Senparc.Weixin.MP.AdvancedAPIs.UserInfoJson UserInfoModel = Senparc.Weixin.MP.AdvancedAPIs.User.Info(result.access_token, weixinID.Substring(rVo.siteid.Length));
                 if (UserInfoModel != null)
                 {
                     if (UserInfoModel.sex == 1)
@@ -434,7 +434,7 @@ namespace WeiXinWeb.WeiXin
                     }
 
                     string sqlCmd = "insert into [user] (siteid,username,nickname,password,managerlvl,sex,mobile,email,money,lastloginip,maxperpage_content,remark,headimg,city)";
-                    sqlCmd += "values(" + SiteId() + ",'" + SqlText(UserInfoModel.openid) + "','" + SqlText(UserInfoModel.nickname) + "','" + password + "','02','" + sex + "','130','@','0','" + SqlText(rVo.IP) + "','1000',' ','" + SqlText(BralaRia.ClassManager.Tool.WapTool.left(UserInfoModel.headimgurl, 100)) + "','" + SqlText(UserInfoModel.province + UserInfoModel.city) + "')";
+                    sqlCmd += "values(" + SiteId() + ",'" + SqlText(weixinID) + "','" + SqlText(UserInfoModel.nickname) + "','" + password + "','02','" + sex + "','130','@','0','" + SqlText(rVo.IP) + "','1000',' ','" + SqlText(BralaRia.ClassManager.Tool.WapTool.left(UserInfoModel.headimgurl, 100)) + "','" + SqlText(UserInfoModel.province + UserInfoModel.city) + "')";
                     BralaRia.ClassManager.Tool.WapTool.UpdateSQL(sqlCmd);
                 }
             }
