@@ -111,8 +111,8 @@ namespace BralaRia.WebSite.WeiXin
                     {
                         var accessTokenResult = CommonApi.GetToken(configVo.AppId, configVo.AppSecret);
                        
-                        var result = Senparc.Weixin.MP.AdvancedAPIs.Custom.SendText(accessTokenResult.access_token, Vo.weixinID.Replace(this.SiteId, ""),title.Text);
-                        r = "向ID:" + Vo.weixinID.Replace(this.SiteId, "") + "发送微信服务器：" + result.errcode + " " + result.errmsg;
+                        var result = Senparc.Weixin.MP.AdvancedAPIs.Custom.SendText(accessTokenResult.access_token, Vo.weixinID.Substring(this.SiteId.Length),title.Text);
+                        r = "向ID:" + Vo.weixinID.Substring(this.SiteId.Length) + "发送微信服务器：" + result.errcode + " " + result.errmsg;
                     }
                 }
 
