@@ -1,13 +1,12 @@
 using System.Web;
-using System.Web.UI;
 using BralaRia.ClassManager.Tool;
 
 namespace BralaRia.WebSite
 {
     /// <summary>
-    /// 访客页面基类
+    /// 访客页面基类：网站ID取自请求
     /// </summary>
-    public class PageWap : Page
+    public class PageWap : BasePage
     {
         /// <summary>
         /// 请求的网站ID，不是数字时为 0
@@ -15,11 +14,6 @@ namespace BralaRia.WebSite
         public string siteid
         {
             get { return WapTool.IsNumeric(GetRequestValue("siteid")) ? GetRequestValue("siteid") : "0"; }
-        }
-
-        public string GetRequestValue(string name)
-        {
-            return Request.QueryString[name] ?? Request.Form[name] ?? "";
         }
 
         /// <summary>

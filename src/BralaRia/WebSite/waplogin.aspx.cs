@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using System.Web;
 using BralaRia.ClassManager;
 using BralaRia.ClassManager.DBUtility;
 using BralaRia.ClassManager.Tool;
@@ -11,17 +10,17 @@ namespace BralaRia.WebSite
     /// <summary>
     /// 会员登录：logname 为本网站的会员ID或用户名，成功后会员放入 Session["user"]
     /// </summary>
-    public class waplogin : System.Web.UI.Page
+    public class waplogin : BasePage
     {
         private string InstanceName = PubConstant.GetAppString("InstanceName");
         public string siteid = "", logname = "", backurl = "", INFO = "";
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            siteid = Request["siteid"] ?? "";
-            logname = Request["logname"] ?? "";
-            backurl = Request["backurl"] ?? "";
-            string logpass = Request["logpass"] ?? "";
+            siteid = GetRequestValue("siteid");
+            logname = GetRequestValue("logname");
+            backurl = GetRequestValue("backurl");
+            string logpass = GetRequestValue("logpass");
             if (logname == "" || !WapTool.IsNumeric(siteid))
             {
                 return;
