@@ -49,6 +49,10 @@ public class Browser
     /// <summary>What a __doPostBack link does.</summary>
     public string PostBack(string target, string argument) => Submit(null, ("__EVENTTARGET", target), ("__EVENTARGUMENT", argument));
 
+    /// <summary>Clicks a DataGrid column header's sort link.</summary>
+    public string SortBy(string header) =>
+        PostBack(Regex.Match(Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">" + header + "<").Groups[1].Value, "");
+
     public List<KeyValuePair<string, string>> Fields()
     {
         var fields = new List<KeyValuePair<string, string>>();

@@ -1,4 +1,3 @@
-using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>Received messages and answers: MsgReceivelist, MsgReceivelist00 and Replay (site 7, with site 6 as another site).</summary>
@@ -41,9 +40,8 @@ public class ReceiveTests
         b.Submit("bt_go", ("tb_pagecount", "10"));
 
         b.Get("/weixin/MsgReceivelist.aspx");
-        string sortById = Regex.Match(b.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">ID<").Groups[1].Value;
-        b.PostBack(sortById, "");
-        b.PostBack(sortById, "");
+        b.SortBy("ID");
+        b.SortBy("ID");
         Assert.True(b.Html.IndexOf("7oReader") < b.Html.IndexOf("7oPainter"));
 
         b.Submit(null, ("CommandType", "del"), ("hidHangBiaoShis", text.ToString()));

@@ -111,11 +111,10 @@ public class ReplyTests
 
         b.Get("/weixin/msglist.aspx");
         Assert.True(b.Html.IndexOf("三号") < b.Html.IndexOf("二号"));
-        string sortById = Regex.Match(b.Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">ID<").Groups[1].Value;
-        b.PostBack(sortById, "");
-        b.PostBack(sortById, "");
+        b.SortBy("ID");
+        b.SortBy("ID");
         Assert.True(b.Html.IndexOf("一号") < b.Html.IndexOf("二号"));
-        b.PostBack(sortById, "");
+        b.SortBy("ID");
         Assert.True(b.Html.IndexOf("二号") < b.Html.IndexOf("一号"));
     }
 
