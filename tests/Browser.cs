@@ -53,6 +53,11 @@ public class Browser
     public string SortBy(string header) =>
         PostBack(Regex.Match(Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">" + header + "<").Groups[1].Value, "");
 
+    /// <summary>The page's own images (src or background), each with whether it loads as an image.</summary>
+    public Dictionary<string, bool> Images() =>
+        Regex.Matches(Html, "(?:src|background)=\"(?!https?:)([^\"]+\\.(?:gif|jpg))\"", RegexOptions.IgnoreCase).Select(m => m.Groups[1].Value).Distinct()
+            .ToDictionary(u => u, u => http.Send(new HttpRequestMessage(HttpMethod.Get, new Uri(Url, u))).Content.Headers.ContentType?.MediaType?.StartsWith("image/") == true);
+
     public List<KeyValuePair<string, string>> Fields()
     {
         var fields = new List<KeyValuePair<string, string>>();

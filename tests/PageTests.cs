@@ -75,14 +75,17 @@ public class PageTests
         var b = Browser.Login("manager8", 8);
         b.Get("/weixin/VIPconfig.aspx");
         Assert.Contains("/weixin/VIPshow.aspx?siteid=8&wxid=[wxid]", b.Value("TextBox1"));
+        WeixinTests.Text(8, WeixinTests.Token(8), "oCard", "你好");
+        var visitor = new Browser();
+        visitor.Get("/weixin/VIPshow.aspx?siteid=8&wxid=oCard");
+        Assert.True(visitor.Images()["images/test_02.jpg"]);
+
         b.Submit("bt_ok", ("cardNum", "123"), ("cardInfo", "说明"));
         Assert.Contains("请输入数字,同时大于4位！", b.Html);
         b.Submit("bt_ok", ("cardNum", "123456"), ("cardInfo", "第一行\r\n第二行"), ("cardImg", "http://p.test/card.jpg"));
         Assert.Contains("保存成功！", b.Html);
 
-        WeixinTests.Text(8, WeixinTests.Token(8), "oCard", "你好");
         var userid = site.Sql("select userid from [user] where username='8oCard'");
-        var visitor = new Browser();
         visitor.Get("/weixin/VIPshow.aspx?siteid=8&wxid=oCard");
         Assert.Contains(">00" + userid + "<", visitor.Html);
         Assert.Contains("第一行<br/>第二行", visitor.Html);

@@ -67,13 +67,16 @@ public class ReplyTests
         b.Post("/weixin/ViewPIC.aspx?goview=yes", fields.Where(f => f.Key != "bt_ok"));
         Assert.Contains("第二篇", b.Html);
         Assert.Contains("http://p.test/一.jpg", b.Html);
+        var images = b.Images();
+        Assert.Equal(4, images.Count);
+        Assert.DoesNotContain(false, images.Values);
     }
 
     [Fact]
     public void Checked_rows_are_deleted_and_set_as_the_follow_and_no_match_reply()
     {
         var b = Browser.Login("manager3", 3);
-        long a = AddText(b, "回复甲", "甲"), c = AddText(b, "回复乙", "乙"), d = AddText(b, "回复丙", "丙");
+        long a = AddText(b, "回复甲", "甲"), c = AddText(b, "回复乙 <a href=\"http://x.test/\">看看</a>", "乙"), d = AddText(b, "回复丙", "丙");
         b.Submit(null, ("CommandType", "check"), ("hidHangBiaoShis", a.ToString()));
         b.Submit(null, ("CommandType", "check"), ("hidHangBiaoShis", c.ToString()));
         Assert.Contains("设置默认回复消息成功!", b.Html);
@@ -93,7 +96,7 @@ public class ReplyTests
     {
         var b = Browser.Login("manager4", 4);
         AddText(b, "一号", "k1");
-        AddText(b, "二号", "k2");
+        AddText(b, "二号 <a href=\"http://x.test/\">看看</a>", "k2");
         AddText(b, "三号", "k3");
         b.Get("/weixin/msglist.aspx");
         b.Submit("bt_DoSearch", ("keyword", "k2"));
@@ -121,9 +124,11 @@ public class ReplyTests
     [Fact]
     public void Msglist00_lists_every_site_for_level_00_only()
     {
-        AddText(Browser.Login("manager9", 9), "九号站的回复", "九");
+        AddText(Browser.Login("manager9", 9), "九号站的回复 <a href=\"http://x.test/\">看看</a>", "九");
         var admin = Browser.Admin();
         admin.Get("/weixin/msglist00.aspx");
+        Assert.Contains("九号站的回复", admin.Html);
+        admin.Submit("bt_DoSearch", ("tositeid", "9"));
         Assert.Contains("九号站的回复", admin.Html);
         admin.Submit("bt_DoSearch", ("tositeid", "1"));
         Assert.DoesNotContain("九号站的回复", admin.Html);

@@ -14,7 +14,8 @@ public class SiteCollection : ICollectionFixture<SiteFixture> { }
 public class SiteFixture : IDisposable
 {
     public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../.."));
-    public readonly string Dir = Directory.CreateTempSubdirectory("weixin-tests").FullName;
+    // not CreateTempSubdirectory (mode 700): nginx's worker keeps large posted forms in the run folder
+    public readonly string Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "weixin-tests-" + Guid.NewGuid().ToString("N"))).FullName;
     readonly Process start;
 
     public SiteFixture()

@@ -18,6 +18,10 @@ public class SiteTests
         b.Submit(null, ("siteid", "1"), ("logname", "1"), ("logpass", "admin888"));
         Assert.EndsWith("/weixin/ContentTree.aspx", b.Url.ToString());
         Assert.Contains("msglist.aspx", b.Html);
+
+        b.Get("/waplogin.aspx?siteid=1&logname=admin&logpass=admin888&backurl=http://elsewhere.test/");
+        Assert.Contains("登录成功", b.Html);
+        Assert.StartsWith("http://127.0.0.1:8080/waplogin.aspx", b.Url.ToString());
     }
 
     [Fact]

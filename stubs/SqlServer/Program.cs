@@ -24,8 +24,9 @@ public static class Program
         db.Open();
         if (isNew && args.Length > 2)
         {
-            // The one rewrite: T-SQL identity keys become SQLite's autoincrement keys.
+            // The two rewrites: T-SQL identity keys become SQLite's autoincrement keys, and (max) lengths go.
             string schema = Regex.Replace(File.ReadAllText(args[2]), @"\b(big)?int\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s+(NOT\s+NULL\s+)?PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT", RegexOptions.IgnoreCase);
+            schema = Regex.Replace(schema, @"\(\s*max\s*\)", "", RegexOptions.IgnoreCase);
             using var cmd = db.CreateCommand();
             cmd.CommandText = schema;
             cmd.ExecuteNonQuery();

@@ -3,10 +3,10 @@ CREATE TABLE wap_weixin_MsgList (
     id bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     siteid bigint NOT NULL DEFAULT 0,
     msgType int NOT NULL DEFAULT 0,
-    title ntext NULL,
-    description ntext NULL,
-    picUrl ntext NULL,
-    url ntext NULL,
+    title nvarchar(max) NULL,
+    description nvarchar(max) NULL,
+    picUrl nvarchar(max) NULL,
+    url nvarchar(max) NULL,
     keyWord nvarchar(500) NULL,
     defaultType bigint NOT NULL DEFAULT 0,
     makeID bigint NOT NULL DEFAULT 0,
@@ -18,17 +18,17 @@ CREATE TABLE wap_weixin_ReceiveMsg (
     siteid bigint NOT NULL DEFAULT 0,
     weixinID nvarchar(100) NULL,
     nickname nvarchar(100) NULL,
-    content ntext NULL,
+    content nvarchar(max) NULL,
     msgType int NOT NULL DEFAULT 0,
     addtime datetime NULL,
-    Replay ntext NULL
+    Replay nvarchar(max) NULL
 );
 
 CREATE TABLE wap_weixin_PlugConfig (
     id bigint IDENTITY(1,1) NOT NULL PRIMARY KEY,
     siteid bigint NOT NULL DEFAULT 0,
     types nvarchar(50) NULL,
-    config ntext NULL,
+    config nvarchar(max) NULL,
     addtime datetime NULL
 );
 
@@ -70,7 +70,7 @@ CREATE TABLE [user] (
     money bigint NOT NULL DEFAULT 0,
     lastloginip nvarchar(50) NULL,
     maxperpage_content bigint NOT NULL DEFAULT 10,
-    remark ntext NULL,
+    remark nvarchar(max) NULL,
     headimg nvarchar(200) NULL,
     city nvarchar(100) NULL
 );

@@ -34,7 +34,7 @@ namespace BralaRia.WebSite
                 return;
             }
             Session["user"] = users.Rows[0];
-            if (backurl != "")
+            if (backurl.StartsWith("/") && !backurl.StartsWith("//") && !backurl.StartsWith("/\\"))
             {
                 Response.Redirect(backurl, true);
             }

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="BralaRia.WebSite.WeiXin.msglist" %>
+<%@ Page Language="C#" Inherits="BralaRia.WebSite.WeiXin.msglist" ValidateRequest="false" %>
 <%@ Register Assembly="AspNetPager" Namespace="Wuqi.Webdiyer" TagPrefix="webdiyer" %>
 <!DOCTYPE html>
 <html>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="BralaRia.WebSite.WeiXin.msglist00" %>
+<%@ Page Language="C#" Inherits="BralaRia.WebSite.WeiXin.msglist00" ValidateRequest="false" %>
 <%@ Register Assembly="AspNetPager" Namespace="Wuqi.Webdiyer" TagPrefix="webdiyer" %>
 <!DOCTYPE html>
 <html>
