@@ -53,6 +53,13 @@ public class Browser
     public string SortBy(string header) =>
         PostBack(Regex.Match(Html, "__doPostBack\\(&#39;([^&]+)&#39;,&#39;&#39;\\)\">" + header + "<").Groups[1].Value, "");
 
+    /// <summary>Whether the page shows each text, first shown in this order.</summary>
+    public bool Shows(params string[] texts)
+    {
+        var at = texts.Select(t => Html.IndexOf(t)).ToList();
+        return at.All(i => i >= 0) && at.SequenceEqual(at.Order());
+    }
+
     /// <summary>The page's own images (src or background), each with whether it loads as an image.</summary>
     public Dictionary<string, bool> Images() =>
         Regex.Matches(Html, "(?:src|background)=\"(?!https?:)([^\"]+\\.(?:gif|jpg))\"", RegexOptions.IgnoreCase).Select(m => m.Groups[1].Value).Distinct()

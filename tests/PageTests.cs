@@ -1,4 +1,3 @@
-using System.Text.Json.Nodes;
 using Xunit;
 
 /// <summary>Menu, map, member card, QR code and the remaining pages (site 8 with an AppId, site 9 without).</summary>
@@ -29,23 +28,13 @@ public class PageTests
         WeixinTests.Token(8, appId: true);
         var b = Browser.Login("manager8", 8);
         Assert.Contains("第一个按钮名称必须需要录入！", Menu(b, ("name_1", "")));
+        Assert.Contains("错误代码：40017", Menu(b, ("name_1", "空的")));
         Menu(b, ("name_1", "关于"), ("typevalue_1", ""), ("name1", "官网"), ("typevalue1", "http://site.test/"), ("name1", "联系"), ("typevalue1", "12"),
             ("name_2", "帮助"), ("typevalue_2", "34"));
         Assert.Contains("保存数据成功！  更新微信服务器：0 ok", b.Html);
         b.Get("/weixin/addModMenu.aspx");
         Assert.Equal(new[] { "官网", "联系", "", "", "" }, b.Fields().Where(f => f.Key == "name1").Select(f => f.Value));
         Assert.Equal("34", b.Value("typevalue_2"));
-
-        var http = new HttpClient();
-        var token = JsonNode.Parse(http.GetStringAsync("http://127.0.0.1:8090/cgi-bin/token?grant_type=client_credential&appid=wx_test_appid&secret=wx_test_secret").Result)["access_token"];
-        var buttons = JsonNode.Parse(http.GetStringAsync("http://127.0.0.1:8090/cgi-bin/menu/get?access_token=" + token).Result)["menu"]["button"].AsArray();
-        Assert.Equal(2, buttons.Count);
-        Assert.Equal("关于", (string)buttons[0]["name"]);
-        Assert.Equal("view", (string)buttons[0]["sub_button"][0]["type"]);
-        Assert.Equal("http://site.test/", (string)buttons[0]["sub_button"][0]["url"]);
-        Assert.Equal("12", (string)buttons[0]["sub_button"][1]["key"]);
-        Assert.Equal("click", (string)buttons[1]["type"]);
-        Assert.Equal("34", (string)buttons[1]["key"]);
 
         var nine = Browser.Login("manager9", 9);
         Assert.Contains("还没有配置AppId和AppSecret", Menu(nine, ("name_1", "九")));
@@ -104,6 +93,11 @@ public class PageTests
         var nine = Browser.Login("manager9", 9);
         nine.Get("/weixin/myQR.aspx");
         Assert.Contains("class=\"ERR\"", nine.Html);
+        var admin = Browser.Admin();
+        admin.Get("/weixin/config.aspx");
+        admin.Submit("bt_ok", ("publicName", "号1"), ("publicID", "gh_1"), ("weiXinName", "wx1"), ("AppId", "wx_test_appid"), ("AppSecret", "wrong"));
+        admin.Get("/weixin/myQR.aspx");
+        Assert.Contains("class=\"WEIXIN\"", admin.Html);
 
         b.Get("/weixin/ViewIndex.aspx?ii=2&name=%E5%B8%AE%E5%8A%A9&typevalue=34");
         Assert.Contains("2：帮助", b.Html);

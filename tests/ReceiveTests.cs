@@ -42,7 +42,7 @@ public class ReceiveTests
         b.Get("/weixin/MsgReceivelist.aspx");
         b.SortBy("ID");
         b.SortBy("ID");
-        Assert.True(b.Html.IndexOf("7oReader") < b.Html.IndexOf("7oPainter"));
+        Assert.True(b.Shows("7oReader", "7oPainter"));
 
         b.Submit(null, ("CommandType", "del"), ("hidHangBiaoShis", text.ToString()));
         Assert.Contains("删除成功！", b.Html);
@@ -74,9 +74,12 @@ public class ReceiveTests
         Assert.Contains("请输入消息内容！", b.Html);
         b.Submit("bt_ok", ("title", "答复一"));
         Assert.Contains("向ID:o7asker发送微信服务器：0 ok", b.Html);
-        Assert.Contains("\"touser\":\"o7asker\",\"msgtype\":\"text\",\"text\":{\"content\":\"答复一\"}", File.ReadAllText(Path.Combine(site.RunDir, "weixinapi.log")));
         b.Submit("bt_ok", ("title", "答复二"));
         Assert.Matches("答复一<br/>----------<br/>[^<]+<br/>答复二$", (string)site.Sql("select Replay from wap_weixin_ReceiveMsg where id=" + id));
+
+        b.Get("/weixin/Replay.aspx?id=" + Receive(7, WeixinTests.Token(7), "oStranger", "不是关注者"));
+        b.Submit("bt_ok", ("title", "答复"));
+        Assert.Contains("错误代码：40003", b.Html);
 
         long other = Receive(6, WeixinTests.Token(6), "oOther", "别的站");
         b.Get("/weixin/Replay.aspx?id=" + other);

@@ -55,7 +55,7 @@ public class ReplyTests
         var fields = b.Fields().Where(f => !new[] { "title", "description", "picurl", "url" }.Contains(f.Key)).ToList();
         var rows = new[] { ("第一篇", "一"), ("第二篇", "二") }.Concat(Enumerable.Repeat(("", ""), 8)).ToList();
         foreach (var (title, text) in rows)
-            fields.AddRange(new KeyValuePair<string, string>[] { new("title", title), new("description", text), new("picurl", title == "" ? "" : "http://p.test/" + text + ".jpg"), new("url", "") });
+            fields.AddRange(new KeyValuePair<string, string>[] { new("title", title), new("description", text), new("picurl", title == "" ? "" : "http://p.test/" + text + ".jpg"), new("url", title == "" ? "" : "http://site.test/" + text + "?wx=[wxid]") });
         fields.Add(new("keyword", "新闻"));
         fields.Add(new("bt_ok", "保存"));
         b.Post("/weixin/addModPIC.aspx", fields);
@@ -70,6 +70,12 @@ public class ReplyTests
         var images = b.Images();
         Assert.Equal(4, images.Count);
         Assert.DoesNotContain(false, images.Values);
+
+        string answer = WeixinTests.Text(3, WeixinTests.Token(3), "oNews", "新闻");
+        Assert.Contains("<MsgType>news</MsgType>", answer);
+        Assert.Contains("<ArticleCount>2</ArticleCount>", answer);
+        Assert.Contains("<Title>第二篇</Title>", answer);
+        Assert.Contains("<Url>http://site.test/一?wx=oNews</Url>", answer);
     }
 
     [Fact]
@@ -113,12 +119,12 @@ public class ReplyTests
         b.Submit("bt_go", ("tb_pagecount", "10"));
 
         b.Get("/weixin/msglist.aspx");
-        Assert.True(b.Html.IndexOf("三号") < b.Html.IndexOf("二号"));
+        Assert.True(b.Shows("三号", "二号"));
         b.SortBy("ID");
         b.SortBy("ID");
-        Assert.True(b.Html.IndexOf("一号") < b.Html.IndexOf("二号"));
+        Assert.True(b.Shows("一号", "二号"));
         b.SortBy("ID");
-        Assert.True(b.Html.IndexOf("二号") < b.Html.IndexOf("一号"));
+        Assert.True(b.Shows("二号", "一号"));
     }
 
     [Fact]

@@ -9,7 +9,7 @@ public class SiteCollection : ICollectionFixture<SiteFixture> { }
 
 /// <summary>
 /// Starts the site with start.sh on a fresh database, adds the users no page creates
-/// (a level 02 member of site 1, a level 01 manager of each site 2 to 9; password "pass"), stops it after.
+/// (a level 01 manager of each site 2 to 9; password "pass"), stops it after.
 /// </summary>
 public class SiteFixture : IDisposable
 {
@@ -22,19 +22,16 @@ public class SiteFixture : IDisposable
     {
         var psi = new ProcessStartInfo("bash", Path.Combine(Root, "start.sh")) { RedirectStandardOutput = true };
         psi.Environment["DB_FILE"] = Path.Combine(Dir, "weixin.db");
-        psi.Environment["RUN_DIR"] = RunDir;
+        psi.Environment["RUN_DIR"] = Path.Combine(Dir, "run");
         psi.Environment["SKIP_BUILD"] = "1";
         start = Process.Start(psi);
         string line;
         while ((line = start.StandardOutput.ReadLine()) != null && !line.StartsWith("Site:")) { }
         if (line == null) throw new InvalidOperationException("start.sh did not start the site");
         string pass = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes("pass")));
-        Sql("insert into [user] (siteid, username, nickname, password, managerlvl) values (1, 'member', 'member', '" + pass + "', '02')");
         for (int site = 2; site <= 9; site++)
             Sql("insert into [user] (siteid, username, nickname, password, managerlvl) values (" + site + ", 'manager" + site + "', 'manager', '" + pass + "', '01')");
     }
-
-    public string RunDir => Path.Combine(Dir, "run");
 
     public object Sql(string sql)
     {

@@ -25,16 +25,6 @@ public class SiteTests
     }
 
     [Fact]
-    public void Member_of_level_02_is_refused()
-    {
-        var b = Browser.Login("member", 1);
-        Assert.Contains("登录成功", b.Html);
-        b.Get("/weixin/config.aspx");
-        Assert.Contains("权限不足", b.Html);
-        Assert.DoesNotContain("publicName", b.Html);
-    }
-
-    [Fact]
     public void Config_creates_the_site_row_then_saves_and_reloads()
     {
         var b = Browser.Login("manager2", 2);

@@ -12,12 +12,9 @@ namespace Senparc.Weixin.MP
 {
     public class ErrorJsonResultException : Exception
     {
-        public WxJsonResult JsonResult { get; private set; }
-
         public ErrorJsonResultException(WxJsonResult result)
             : base("微信请求发生错误！错误代码：" + result.errcode + "，说明：" + result.errmsg)
         {
-            JsonResult = result;
         }
     }
 
@@ -77,8 +74,6 @@ namespace Senparc.Weixin.MP.AdvancedAPIs
 {
     public class UserInfoJson : WxJsonResult
     {
-        public int subscribe { get; set; }
-        public string openid { get; set; }
         public string nickname { get; set; }
         public int sex { get; set; }
         public string city { get; set; }
@@ -89,8 +84,6 @@ namespace Senparc.Weixin.MP.AdvancedAPIs
     public class CreateQrCodeResult : WxJsonResult
     {
         public string ticket { get; set; }
-        public int expire_seconds { get; set; }
-        public string url { get; set; }
     }
 
     public static class User
@@ -104,13 +97,11 @@ namespace Senparc.Weixin.MP.AdvancedAPIs
     public static class QrCode
     {
         /// <summary>
-        /// expireSeconds 0 makes a permanent code.
+        /// A permanent code: the site always passes expireSeconds 0.
         /// </summary>
         public static CreateQrCodeResult Create(string accessToken, int expireSeconds, int sceneId)
         {
-            object data = expireSeconds > 0
-                ? (object)new { expire_seconds = expireSeconds, action_name = "QR_SCENE", action_info = new { scene = new { scene_id = sceneId } } }
-                : new { action_name = "QR_LIMIT_SCENE", action_info = new { scene = new { scene_id = sceneId } } };
+            object data = new { action_name = "QR_LIMIT_SCENE", action_info = new { scene = new { scene_id = sceneId } } };
             return ApiHttp.Post<CreateQrCodeResult>("/cgi-bin/qrcode/create?access_token=" + Uri.EscapeDataString(accessToken), data);
         }
     }

@@ -1,5 +1,4 @@
 // Stand-in for the Senparc.Weixin.MP library: the message entities, menu buttons and API results the site uses.
-using System;
 using System.Collections.Generic;
 
 namespace Senparc.Weixin.MP.Entities
@@ -8,30 +7,22 @@ namespace Senparc.Weixin.MP.Entities
     {
         string ToUserName { get; set; }
         string FromUserName { get; set; }
-        string MsgType { get; set; }
     }
 
     public class RequestMessageBase : IRequestMessageBase
     {
         public string ToUserName { get; set; }
         public string FromUserName { get; set; }
-        public string MsgType { get; set; }
-        public long CreateTime { get; set; }
     }
 
     public class RequestMessageText : RequestMessageBase { public string Content { get; set; } }
-    public class RequestMessageImage : RequestMessageBase { public string PicUrl { get; set; } public string MediaId { get; set; } }
+    public class RequestMessageImage : RequestMessageBase { public string PicUrl { get; set; } }
     public class RequestMessageVoice : RequestMessageBase { public string MediaId { get; set; } public string Recognition { get; set; } }
     public class RequestMessageLocation : RequestMessageBase { public double Location_X { get; set; } public double Location_Y { get; set; } }
     public class RequestMessageLink : RequestMessageBase { public string Url { get; set; } }
-    public class RequestMessageEventBase : RequestMessageBase { public string Event { get; set; } }
-    public class RequestMessageEvent_Click : RequestMessageEventBase { public string EventKey { get; set; } }
+    public class RequestMessageEvent_Click : RequestMessageBase { public string EventKey { get; set; } }
 
-    public interface IResponseMessageBase
-    {
-        string ToUserName { get; set; }
-        string FromUserName { get; set; }
-    }
+    public interface IResponseMessageBase { }
 
     public abstract class ResponseMessageBase : IResponseMessageBase
     {
@@ -70,7 +61,6 @@ namespace Senparc.Weixin.MP.Entities
     public class AccessTokenResult : WxJsonResult
     {
         public string access_token { get; set; }
-        public int expires_in { get; set; }
     }
 }
 

@@ -49,7 +49,7 @@ namespace Senparc.Weixin.MP.MessageHandlers
                 case "voice": request = new RequestMessageVoice(); break;
                 case "location": request = new RequestMessageLocation(); break;
                 case "link": request = new RequestMessageLink(); break;
-                case "event": request = evt.ToUpper() == "CLICK" ? new RequestMessageEvent_Click() : new RequestMessageEventBase(); break;
+                case "event": request = evt.ToUpper() == "CLICK" ? new RequestMessageEvent_Click() : new RequestMessageBase(); break;
                 default: request = new RequestMessageBase(); break;
             }
             foreach (var p in request.GetType().GetProperties())

@@ -151,48 +151,49 @@ public static class Program
         r.ReadBytes(nameLength == 0xFFFF ? 2 : nameLength * 2);
         r.ReadUInt16();
         var values = new List<KeyValuePair<string, object>>();
-        while (r.BaseStream.Position < data.Length)
+        try
         {
-            string name = Encoding.Unicode.GetString(r.ReadBytes(r.ReadByte() * 2));
-            r.ReadByte();
-            values.Add(new KeyValuePair<string, object>(name, ReadValue(r)));
+            while (r.BaseStream.Position < data.Length)
+            {
+                string name = Encoding.Unicode.GetString(r.ReadBytes(r.ReadByte() * 2));
+                r.ReadByte();
+                values.Add(new KeyValuePair<string, object>(name, ReadValue(r)));
+            }
+        }
+        catch (NotSupportedException e)
+        {
+            Error(w, e.Message);
+            return;
         }
         var parameters = values.Skip(2).Select(v => new SqliteParameter(v.Key, v.Value ?? DBNull.Value)).ToList();
         Execute(w, (string)values[0].Value, parameters);
     }
 
+    // The values the site's SqlClient sends: nvarchar (strings), intn (int, long) and datetimen (DateTime).
     static object ReadValue(BinaryReader r)
     {
         byte type = r.ReadByte();
-        if (type == 0xE7 || type == 0xEF || type == 0xA7 || type == 0xAF)
+        if (type == 0xE7)
         {
             ushort max = r.ReadUInt16();
             r.ReadBytes(5);
-            Encoding enc = type == 0xE7 || type == 0xEF ? Encoding.Unicode : Encoding.Latin1;
             if (max != 0xFFFF)
             {
                 ushort length = r.ReadUInt16();
-                return length == 0xFFFF ? null : enc.GetString(r.ReadBytes(length));
+                return length == 0xFFFF ? null : Encoding.Unicode.GetString(r.ReadBytes(length));
             }
             if (r.ReadUInt64() == ulong.MaxValue) return null;
             var bytes = new MemoryStream();
             for (uint chunk = r.ReadUInt32(); chunk != 0; chunk = r.ReadUInt32()) bytes.Write(r.ReadBytes((int)chunk));
-            return enc.GetString(bytes.ToArray());
+            return Encoding.Unicode.GetString(bytes.ToArray());
         }
+        if (type != 0x26 && type != 0x6F) throw new NotSupportedException("TDS type 0x" + type.ToString("X2") + " is not supported");
         r.ReadByte();
         byte n = r.ReadByte();
         if (n == 0) return null;
         byte[] v = r.ReadBytes(n);
-        switch (type)
-        {
-            case 0x26: return n == 1 ? v[0] : n == 2 ? BitConverter.ToInt16(v) : n == 4 ? BitConverter.ToInt32(v) : BitConverter.ToInt64(v);
-            case 0x68: return v[0] != 0;
-            case 0x6D: return n == 4 ? BitConverter.ToSingle(v) : BitConverter.ToDouble(v);
-            case 0x6F:
-                return n == 4 ? Epoch1900.AddDays(BitConverter.ToUInt16(v, 0)).AddMinutes(BitConverter.ToUInt16(v, 2))
-                    : Epoch1900.AddDays(BitConverter.ToInt32(v, 0)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(v, 4) / 0.3));
-            default: throw new NotSupportedException("TDS type 0x" + type.ToString("X2"));
-        }
+        if (type == 0x26) return n == 4 ? BitConverter.ToInt32(v) : BitConverter.ToInt64(v);
+        return Epoch1900.AddDays(BitConverter.ToInt32(v, 0)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(v, 4) / 0.3));
     }
 
     enum Kind { Int, Date, Text }
@@ -222,20 +223,25 @@ public static class Program
             catch (Exception e) when (e is SqliteException || e is InvalidOperationException || e is NotSupportedException)
             {
                 Console.WriteLine("error: " + e.Message + " in: " + sql);
-                string message = e.Message;
-                w.Write((byte)0xAA);
-                w.Write((ushort)(4 + 1 + 1 + 2 + message.Length * 2 + 1 + 1 + 4));
-                w.Write(50000);
-                w.Write((byte)1);
-                w.Write((byte)16);
-                w.Write((ushort)message.Length);
-                w.Write(Encoding.Unicode.GetBytes(message));
-                w.Write((byte)0);
-                w.Write((byte)0);
-                w.Write(0);
-                Done(w, 0x02, 0);
+                Error(w, e.Message);
             }
         }
+    }
+
+    // An ERROR token and the DONE that ends the failed request.
+    static void Error(BinaryWriter w, string message)
+    {
+        w.Write((byte)0xAA);
+        w.Write((ushort)(4 + 1 + 1 + 2 + message.Length * 2 + 1 + 1 + 4));
+        w.Write(50000);
+        w.Write((byte)1);
+        w.Write((byte)16);
+        w.Write((ushort)message.Length);
+        w.Write(Encoding.Unicode.GetBytes(message));
+        w.Write((byte)0);
+        w.Write((byte)0);
+        w.Write(0);
+        Done(w, 0x02, 0);
     }
 
     static Kind KindOf(SqliteDataReader reader, int i)

@@ -10,8 +10,6 @@ using System.Text.Json.Nodes;
 public static class Program
 {
     static readonly HashSet<string> tokens = new();
-    static readonly List<string> messages = new();
-    static string menu;
 
     public static void Main(string[] args)
     {
@@ -30,11 +28,6 @@ public static class Program
             object answer;
             lock (tokens)
             {
-                if (body != "")
-                {
-                    try { body = JsonNode.Parse(body).ToJsonString(new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }); }
-                    catch (JsonException) { }
-                }
                 Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " " + body);
                 if (path == "/cgi-bin/token")
                 {
@@ -47,13 +40,19 @@ public static class Program
                 else if (path == "/cgi-bin/user/info")
                 {
                     answer = followers.TryGetValue(q["openid"] ?? "", out var f)
-                        ? new { subscribe = 1, openid = f[0], nickname = f[1], sex = int.Parse(f[2]), province = f[3], city = f[4], headimgurl = f[5] }
+                        ? new { nickname = f[1], sex = int.Parse(f[2]), province = f[3], city = f[4], headimgurl = f[5] }
                         : Error(46004, "not existing user");
                 }
-                else if (path == "/cgi-bin/menu/create") { menu = body; answer = Error(0, "ok"); }
-                else if (path == "/cgi-bin/menu/get") answer = menu == null ? Error(46003, "menu no exist") : new { menu = JsonNode.Parse(menu) };
-                else if (path == "/cgi-bin/qrcode/create") answer = new { ticket = "gQ" + Guid.NewGuid().ToString("N"), expire_seconds = 0, url = "http://weixin.qq.com/q/" + Guid.NewGuid().ToString("N") };
-                else if (path == "/cgi-bin/message/custom/send") { messages.Add(body); answer = Error(0, "ok"); }
+                else if (path == "/cgi-bin/menu/create") answer = MenuError(Json(body)?["button"] as JsonArray);
+                else if (path == "/cgi-bin/qrcode/create")
+                {
+                    var data = Json(body);
+                    answer = data?["action_name"] == null || data["action_info"]?["scene"]?["scene_id"] == null
+                        ? Error(40053, "invalid action info, please check document")
+                        : new { ticket = "gQ" + Guid.NewGuid().ToString("N") };
+                }
+                else if (path == "/cgi-bin/message/custom/send")
+                    answer = followers.ContainsKey((string)Json(body)?["touser"] ?? "") ? Error(0, "ok") : Error(40003, "invalid openid");
                 else answer = Error(40066, "invalid url");
             }
             byte[] json = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(answer, new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }));
@@ -64,4 +63,31 @@ public static class Program
     }
 
     static object Error(int code, string message) => new { errcode = code, errmsg = message };
+
+    static JsonNode Json(string body)
+    {
+        try { return JsonNode.Parse(body); }
+        catch (JsonException) { return null; }
+    }
+
+    /// <summary>WeChat's rules for a menu: 1 to 3 buttons, each a click with a key, a view with a url, or a group of 1 to 5 of those.</summary>
+    static object MenuError(JsonArray buttons)
+    {
+        if (buttons == null || buttons.Count == 0 || buttons.Count > 3) return Error(40016, "invalid button size");
+        foreach (var button in buttons)
+        {
+            if (button?["type"] == null && button?["sub_button"] is JsonArray group)
+            {
+                if (group.Count == 0 || group.Count > 5) return Error(40023, "invalid sub button size");
+                if (!Has(button, "name") || !group.All(IsSingle)) return Error(40017, "invalid button type");
+            }
+            else if (!IsSingle(button)) return Error(40017, "invalid button type");
+        }
+        return Error(0, "ok");
+    }
+
+    static bool IsSingle(JsonNode button) =>
+        Has(button, "name") && ((string)button["type"] == "click" ? Has(button, "key") : (string)button["type"] == "view" && Has(button, "url"));
+
+    static bool Has(JsonNode node, string name) => !string.IsNullOrEmpty(node?[name]?.ToString());
 }
