@@ -95,7 +95,7 @@ public class PageTests
         Assert.Contains("class=\"ERR\"", nine.Html);
         var admin = Browser.Admin();
         admin.Get("/weixin/config.aspx");
-        admin.Submit("bt_ok", ("publicName", "号1"), ("publicID", "gh_1"), ("weiXinName", "wx1"), ("AppId", "wx_test_appid"), ("AppSecret", "wrong"));
+        WeixinTests.SaveAccount(admin, 1, "wrong");
         admin.Get("/weixin/myQR.aspx");
         Assert.Contains("class=\"WEIXIN\"", admin.Html);
 

@@ -8,6 +8,9 @@ public class ReplyTests
     readonly SiteFixture site;
     public ReplyTests(SiteFixture site) { this.site = site; }
 
+    // a text reply with a link, which the lists show in a textarea and so post back
+    const string Link = " <a href=\"http://x.test/\">看看</a>";
+
     public static long AddText(Browser b, string text, string keyword, string defaultType = "0")
     {
         b.Get("/weixin/addModTXT.aspx");
@@ -28,7 +31,7 @@ public class ReplyTests
     public void Text_reply_is_added_listed_edited_and_kept_to_its_site()
     {
         var b = Browser.Login("manager3", 3);
-        long id = AddText(b, "你好 <a href=\"http://x.test/\">链接</a>", "你好，hi");
+        long id = AddText(b, "你好" + Link, "你好，hi");
         Assert.Equal(",你好,hi,", site.Sql("select keyWord from wap_weixin_MsgList where id=" + id));
 
         b.Get("/weixin/addModTXT.aspx?id=" + id);
@@ -82,7 +85,7 @@ public class ReplyTests
     public void Checked_rows_are_deleted_and_set_as_the_follow_and_no_match_reply()
     {
         var b = Browser.Login("manager3", 3);
-        long a = AddText(b, "回复甲", "甲"), c = AddText(b, "回复乙 <a href=\"http://x.test/\">看看</a>", "乙"), d = AddText(b, "回复丙", "丙");
+        long a = AddText(b, "回复甲", "甲"), c = AddText(b, "回复乙" + Link, "乙"), d = AddText(b, "回复丙", "丙");
         b.Submit(null, ("CommandType", "check"), ("hidHangBiaoShis", a.ToString()));
         b.Submit(null, ("CommandType", "check"), ("hidHangBiaoShis", c.ToString()));
         Assert.Contains("设置默认回复消息成功!", b.Html);
@@ -102,7 +105,7 @@ public class ReplyTests
     {
         var b = Browser.Login("manager4", 4);
         AddText(b, "一号", "k1");
-        AddText(b, "二号 <a href=\"http://x.test/\">看看</a>", "k2");
+        AddText(b, "二号" + Link, "k2");
         AddText(b, "三号", "k3");
         b.Get("/weixin/msglist.aspx");
         b.Submit("bt_DoSearch", ("keyword", "k2"));
@@ -130,7 +133,7 @@ public class ReplyTests
     [Fact]
     public void Msglist00_lists_every_site_for_level_00_only()
     {
-        AddText(Browser.Login("manager9", 9), "九号站的回复 <a href=\"http://x.test/\">看看</a>", "九");
+        AddText(Browser.Login("manager9", 9), "九号站的回复" + Link, "九");
         var admin = Browser.Admin();
         admin.Get("/weixin/msglist00.aspx");
         Assert.Contains("九号站的回复", admin.Html);

@@ -14,9 +14,13 @@ public class WeixinTests
     {
         var b = Browser.Login("manager" + siteid, siteid);
         b.Get("/weixin/config.aspx");
-        if (appId) b.Submit("bt_ok", ("publicName", "号" + siteid), ("publicID", "gh_" + siteid), ("weiXinName", "wx" + siteid), ("AppId", "wx_test_appid"), ("AppSecret", "wx_test_secret"));
+        if (appId) SaveAccount(b, siteid, "wx_test_secret");
         return b.Value("token");
     }
+
+    /// <summary>Saves the account's AppId with this AppSecret on the config page the browser shows.</summary>
+    public static void SaveAccount(Browser b, int siteid, string secret) =>
+        b.Submit("bt_ok", ("publicName", "号" + siteid), ("publicID", "gh_" + siteid), ("weiXinName", "wx" + siteid), ("AppId", "wx_test_appid"), ("AppSecret", secret));
 
     public static string Url(int siteid, string token, string extra = "")
     {
