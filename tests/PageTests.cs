@@ -27,6 +27,11 @@ public class PageTests
     {
         WeixinTests.Token(8, appId: true);
         var b = Browser.Login("manager8", 8);
+        b.Get("/weixin/addModMenu.aspx");
+        var ended = new Browser { Html = b.Html, Url = b.Url }; // the same form, posted after the session has ended
+        ended.Submit("bt_ok", ("name_1", "过期"));
+        Assert.Contains("/waplogin.aspx", ended.Url.ToString());
+        Assert.Equal(0L, site.Sql("select count(*) from wap_weixin_Menu where name='过期'"));
         Assert.Contains("第一个按钮名称必须需要录入！", Menu(b, ("name_1", "")));
         Assert.Contains("错误代码：40017", Menu(b, ("name_1", "空的")));
         Menu(b, ("name_1", "关于"), ("typevalue_1", ""), ("name1", "官网"), ("typevalue1", "http://site.test/"), ("name1", "联系"), ("typevalue1", "12"),
@@ -76,7 +81,7 @@ public class PageTests
 
         var userid = site.Sql("select userid from [user] where username='8oCard'");
         visitor.Get("/weixin/VIPshow.aspx?siteid=8&wxid=oCard");
-        Assert.Contains(">00" + userid + "<", visitor.Html);
+        Assert.Contains(">" + userid.ToString().PadLeft(6, '0') + "<", visitor.Html);
         Assert.Contains("第一行<br/>第二行", visitor.Html);
         Assert.Contains("http://p.test/card.jpg", visitor.Html);
         visitor.Get("/weixin/VIPshow.aspx?siteid=8");

@@ -45,6 +45,7 @@ public class ReplyTests
         var other = Browser.Login("manager4", 4);
         other.Get("/weixin/addModTXT.aspx?id=" + id);
         Assert.Contains("无权管理！", other.Html);
+        Assert.DoesNotContain("你好呀", other.Html);
         other.Submit("bt_ok", ("title", "改了"));
         Assert.Contains("无权管理！", other.Html);
         Assert.Equal("你好呀", site.Sql("select title from wap_weixin_MsgList where id=" + id));
@@ -63,6 +64,10 @@ public class ReplyTests
         fields.Add(new("bt_ok", "保存"));
         b.Post("/weixin/addModPIC.aspx", fields);
         Assert.Contains("添加成功！", b.Html);
+        var ended = new Browser(); // the same form, posted after the session has ended
+        ended.Post("/weixin/addModPIC.aspx", fields);
+        Assert.Contains("/waplogin.aspx", ended.Url.ToString());
+        Assert.Equal(0L, site.Sql("select count(*) from wap_weixin_MsgList where siteid=0"));
         b.Get("/weixin/msglist.aspx");
         Assert.Contains("第二篇", b.Html);
         Assert.Contains("http://p.test/一.jpg", b.Html);

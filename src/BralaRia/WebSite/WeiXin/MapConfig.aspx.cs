@@ -26,10 +26,12 @@ namespace BralaRia.WebSite.WeiXin
 
             DateTime dt = DateTime.Now;
 
+            IsCheckManagerLvl("|00|01|03|", "", "");
             if (!Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|01|03|", "", "");
-                OpenData();
+                INFO = OpenData();
+                if (INFO != "")
+                    MessageBox.Show(this, INFO);
             }
 
             domain = Domain;

@@ -46,10 +46,9 @@ namespace BralaRia.WebSite.WeiXin
         protected void Page_Load(object sender, EventArgs e)
         {
             DateTime d1 = System.DateTime.Now;
+            this.IsCheckManagerLvl("|00|", "", "");
             if (!this.Page.IsPostBack)
             {
-
-                this.IsCheckManagerLvl("|00|", "", "");
 
 
                 bindData();

@@ -19,10 +19,12 @@ namespace BralaRia.WebSite.WeiXin
 
             DateTime d1 = DateTime.Now;
 
+            IsCheckManagerLvl("|00|01|03|", "", "");
             if (!Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|01|03|", "", "");
-                OpenData();
+                INFO = OpenData();
+                if (INFO != "")
+                    MessageBox.Show(this, INFO);
             }
             domain = this.Domain;
 

@@ -42,7 +42,7 @@ namespace BralaRia.WebSite.WeiXin
                 cardNum = "4";
 
             string ss = "0000000000";
-            int i = cardNum.Length - 4;
+            int i = cardNum.Length - getuserid.Length;
             if (i > 0)
             {
                 getuserid = WapTool.left(ss, i) + getuserid;

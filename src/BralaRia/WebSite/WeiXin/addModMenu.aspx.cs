@@ -72,10 +72,12 @@ namespace BralaRia.WebSite.WeiXin
             wap_weixin_Config_BLL wxConfigBll = new wap_weixin_Config_BLL(InstanceName);
             configVo = wxConfigBll.GetModel(SiteId);
 
+            IsCheckManagerLvl("|00|01|03|", "", "");
             if (!Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|01|03|", "", "");                
-                OpenData();//初始化  显示信息
+                INFO = OpenData();//初始化  显示信息
+                if (INFO != "")
+                    MessageBox.Show(this, INFO);
             }
             domain = Domain;
             //計算生成時間

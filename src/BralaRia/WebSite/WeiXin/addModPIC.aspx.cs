@@ -33,10 +33,12 @@ namespace BralaRia.WebSite.WeiXin
 
 
 
+            IsCheckManagerLvl("|00|01|03|", "", "");
             if (!Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|01|03|", "", "");
-                OpenData();
+                INFO = OpenData();
+                if (INFO != "")
+                    MessageBox.Show(this, INFO);
             }
             domain = this.Domain;
 

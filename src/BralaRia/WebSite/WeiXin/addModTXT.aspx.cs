@@ -33,10 +33,12 @@ namespace BralaRia.WebSite.WeiXin
 
             id = GetRequestValue("id");
 
+            IsCheckManagerLvl("|00|01|03|", "", "");
             if (!Page.IsPostBack)
             {
-                IsCheckManagerLvl("|00|01|03|", "", "");                
-                OpenData();//初始化  显示信息
+                INFO = OpenData();//初始化  显示信息
+                if (INFO != "")
+                    MessageBox.Show(this, INFO);
             }
             domain = Domain;
             //計算生成時間
@@ -59,13 +61,14 @@ namespace BralaRia.WebSite.WeiXin
 
                     if (vo != null)
                     {
-                        title.Text = vo.title;
-                        keyword.Text = vo.keyWord;
-                        DropDownList2.SelectedValue = vo.defaultType.ToString();
                         if (vo.siteid.ToString() != SiteId)
                         {
                             ExUtility.MessageBox.Show(this, "您正在查看消息ID:" + id + "的记录不是您网站的，无权管理！");
+                            return "";
                         }
+                        title.Text = vo.title;
+                        keyword.Text = vo.keyWord;
+                        DropDownList2.SelectedValue = vo.defaultType.ToString();
                     }
                     else
                     {

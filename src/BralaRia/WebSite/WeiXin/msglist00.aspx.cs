@@ -36,9 +36,9 @@ namespace BralaRia.WebSite.WeiXin
 		protected void Page_Load( object sender, System.EventArgs e )
 		{
             DateTime dt = DateTime.Now;
+                IsCheckManagerLvl("|00|", "", "");
                 if( !this.Page.IsPostBack )
                 {
-                    IsCheckManagerLvl("|00|", "", "");
                     bindData();
                 }
 
