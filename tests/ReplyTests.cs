@@ -78,6 +78,8 @@ public class ReplyTests
         var images = b.Images();
         Assert.Equal(4, images.Count);
         Assert.DoesNotContain(false, images.Values);
+        b.Post("/weixin/ViewPIC.aspx?goview=yes", new KeyValuePair<string, string>[] { new("title", "甲"), new("description", ""), new("picurl", ""), new("url", "http://site.test/?a=1&b=2") });
+        Assert.Contains("href=\"http://site.test/?a=1&amp;b=2\"", b.Html);
 
         string answer = WeixinTests.Text(3, WeixinTests.Token(3), "oNews", "新闻");
         Assert.Contains("<MsgType>news</MsgType>", answer);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Web;
 
 using BralaRia.ClassManager.Model;
 
@@ -88,7 +89,7 @@ namespace WeiXinWeb.WeiXin
             layout.Append("<table border=\"0\" width=\"285\" id=\"table1\" height=\"132\">");
             layout.Append("<tr>");
             layout.Append("<td>");
-            layout.Append("<a href=\"" + ListVo[0].url + "\"><img border=\"0\" src=\"" + ListVo[0].picUrl + "\" width=\"285\" height=\"132\"></a></td>");
+            layout.Append("<a href=\"" + HttpUtility.HtmlAttributeEncode(ListVo[0].url) + "\"><img border=\"0\" src=\"" + HttpUtility.HtmlAttributeEncode(ListVo[0].picUrl) + "\" width=\"285\" height=\"132\"></a></td>");
             layout.Append("</tr>");
             layout.Append("</table>");
             layout.Append("</div>");
@@ -102,9 +103,9 @@ namespace WeiXinWeb.WeiXin
                 layout.Append("<div align=\"center\">");
                 layout.Append("<table border=\"0\" width=\"290\" id=\"table2\" height=\"72\" style=\"border-bottom-style: solid; border-bottom-width: 3px; padding: 0\">");
                 layout.Append("<tr>");
-                layout.Append("<td style =\"Word-break: break-all; \" align=\"left\"><a href=\"" + ListVo[i].url + "\"><font color=\"000000\">" + ListVo[i].title + "</font></a></td>");
+                layout.Append("<td style =\"Word-break: break-all; \" align=\"left\"><a href=\"" + HttpUtility.HtmlAttributeEncode(ListVo[i].url) + "\"><font color=\"000000\">" + HttpUtility.HtmlEncode(ListVo[i].title) + "</font></a></td>");
                 layout.Append("<td width=\"63\">");
-                layout.Append("<img border=\"0\" src=\"" + ListVo[i].picUrl + "\" width=\"63\" height=\"63\"></td>");
+                layout.Append("<img border=\"0\" src=\"" + HttpUtility.HtmlAttributeEncode(ListVo[i].picUrl) + "\" width=\"63\" height=\"63\"></td>");
                 layout.Append("</tr>");
                 layout.Append("</table>");
                 layout.Append("</div>");
