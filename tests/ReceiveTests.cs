@@ -53,7 +53,7 @@ public class ReceiveTests
     public void MsgReceivelist00_shows_every_site_for_level_00()
     {
         Receive(7, WeixinTests.Token(7), "oSeven", "七号站");
-        Receive(6, WeixinTests.Token(6), "oSix", "六号站");
+        long six = Receive(6, WeixinTests.Token(6), "oSix", "六号站");
         var admin = Browser.Admin();
         admin.Get("/weixin/MsgReceivelist00.aspx");
         Assert.Contains("七号站", admin.Html);
@@ -61,6 +61,8 @@ public class ReceiveTests
         admin.Submit("bt_DoSearch", ("tositeid", "6"));
         Assert.DoesNotContain("七号站", admin.Html);
         Assert.Contains("六号站", admin.Html);
+        admin.Submit(null, ("CommandType", "del"), ("hidHangBiaoShis", six.ToString()));
+        Assert.Equal(0L, site.Sql("select count(*) from wap_weixin_ReceiveMsg where id=" + six));
     }
 
     [Fact]

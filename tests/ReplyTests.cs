@@ -140,14 +140,18 @@ public class ReplyTests
     [Fact]
     public void Msglist00_lists_every_site_for_level_00_only()
     {
-        AddText(Browser.Login("manager9", 9), "九号站的回复" + Link, "九");
+        long nine = AddText(Browser.Login("manager9", 9), "九号站的回复" + Link, "九");
         var admin = Browser.Admin();
         admin.Get("/weixin/msglist00.aspx");
         Assert.Contains("九号站的回复", admin.Html);
         admin.Submit("bt_DoSearch", ("tositeid", "9"));
         Assert.Contains("九号站的回复", admin.Html);
+        admin.Submit("bt_DoSearch", ("tositeid", "九"));
+        Assert.Contains("请在网站ID处输入数值！", admin.Html);
         admin.Submit("bt_DoSearch", ("tositeid", "1"));
         Assert.DoesNotContain("九号站的回复", admin.Html);
+        admin.Submit(null, ("CommandType", "check"), ("hidHangBiaoShis", nine.ToString()));
+        Assert.Equal(1L, site.Sql("select defaultType from wap_weixin_MsgList where id=" + nine));
 
         var manager = Browser.Login("manager9", 9);
         manager.Get("/weixin/msglist00.aspx");

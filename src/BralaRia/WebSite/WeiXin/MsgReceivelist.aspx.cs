@@ -135,16 +135,15 @@ namespace BralaRia.WebSite.WeiXin
 
                 if (arrID != null && arrID.Length > 0)
                 {
+                    SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
                         for (int i = 0; i < arrID.Length; i++)
                         {
                             SqlCommand cmd = new SqlCommand("delete from wap_weixin_ReceiveMsg where siteid="+SiteId+" and id= " + long.Parse(arrID[i]), conn);
                             cmd.ExecuteNonQuery();
                         }
-                        conn.Close();
                     }
                     catch (System.Exception ex)
                     {
@@ -152,9 +151,10 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        conn.Close();
                     }
 
-                    MessageBox.Show(this, "删除成功！");
+                    MessageBox.Show(this, strError == "" ? "删除成功！" : strError);
                     bindData();
                 }
             }

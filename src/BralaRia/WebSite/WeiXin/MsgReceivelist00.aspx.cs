@@ -89,7 +89,13 @@ namespace BralaRia.WebSite.WeiXin
             }
             if (tositeid.Text.Trim() != "")
             {
-                strWhere+= " and siteid =" + long.Parse(tositeid.Text);
+                long tosite;
+                if (!long.TryParse(tositeid.Text.Trim(), out tosite))
+                {
+                    MessageBox.Show(this, "请在网站ID处输入数值！");
+                    return;
+                }
+                strWhere+= " and siteid =" + tosite;
             }
 
 
@@ -136,16 +142,15 @@ namespace BralaRia.WebSite.WeiXin
                 string[] hangbiaoshis = hidHangBiaoShi.Split(',');
                 if (hangbiaoshis != null && hangbiaoshis.Length > 0)
                 {
+                    SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         DbConn.Open();
                         for (int i = 0; i < hangbiaoshis.Length; i++)
                         {
-                            SqlCommand myCommand = new SqlCommand("delete from wap_weixin_ReceiveMsg where siteid=" + SiteId + " and id= " + long.Parse(hangbiaoshis[i]), DbConn);
+                            SqlCommand myCommand = new SqlCommand("delete from wap_weixin_ReceiveMsg where id= " + long.Parse(hangbiaoshis[i]), DbConn);
                             myCommand.ExecuteNonQuery();
                         }
-                        DbConn.Close();
 
                     }
                     catch (Exception e)
@@ -154,8 +159,9 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        DbConn.Close();
                     }
-                    MessageBox.Show(this, "删除成功！");
+                    MessageBox.Show(this, strResult == "" ? "删除成功！" : strResult);
                     bindData();
                 }
             }

@@ -95,6 +95,8 @@ namespace BralaRia.WebSite.WeiXin
                 
 
                 wap_weixin_ReceiveMsg_Model Vo = BLL.GetModel(long.Parse(id));
+                if (Vo == null)
+                    return "您正在查看消息ID:" + id + "的记录不存在！";
                 if (Vo != null && Vo.siteid.ToString() != this.SiteId)
                     return "您正在查看消息ID:" + id + "的记录不是您网站的，无权管理！";
                 weixinID = Vo.weixinID;

@@ -152,16 +152,15 @@ namespace BralaRia.WebSite.WeiXin
                 string[] hangbiaoshis = hidHangBiaoShi.Split(',');
                 if (hangbiaoshis != null && hangbiaoshis.Length > 0)
                 {
+                    SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         DbConn.Open();
                         for (int i = 0; i < hangbiaoshis.Length; i++)
                         {
                             SqlCommand myCommand = new SqlCommand("delete from wap_weixin_msglist where siteid=" + SiteId + " and id= " + long.Parse(hangbiaoshis[i]), DbConn);
                             myCommand.ExecuteNonQuery();
                         }
-                        DbConn.Close();
 
                     }
                     catch (Exception e)
@@ -170,8 +169,9 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        DbConn.Close();
                     }
-                    MessageBox.Show(this, "删除成功！");
+                    MessageBox.Show(this, strResult == "" ? "删除成功！" : strResult);
                     bindData();
                 }
             }
@@ -248,9 +248,9 @@ namespace BralaRia.WebSite.WeiXin
                 string[] hangbiaoshis = hidHangBiaoShi.Split(',');
                 if (hangbiaoshis != null && hangbiaoshis.Length > 0)
                 {
+                    SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         DbConn.Open();
                         for (int i = 0; i < hangbiaoshis.Length; i++)
                         {
@@ -262,7 +262,6 @@ namespace BralaRia.WebSite.WeiXin
 
                             break;
                         }
-                        DbConn.Close();
                         strResult = "设置默认回复消息成功!";
                     }
                     catch (Exception e)
@@ -271,6 +270,7 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        DbConn.Close();
                     }
                 }
 
@@ -288,9 +288,9 @@ namespace BralaRia.WebSite.WeiXin
                 string[] hangbiaoshis = hidHangBiaoShi.Split(',');
                 if (hangbiaoshis != null && hangbiaoshis.Length > 0)
                 {
+                    SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection DbConn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         DbConn.Open();
                         for (int i = 0; i < hangbiaoshis.Length; i++)
                         {
@@ -302,7 +302,6 @@ namespace BralaRia.WebSite.WeiXin
 
                             break;
                         }
-                        DbConn.Close();
                         strResult = "设置无匹配关键字时回复消息成功!";
                     }
                     catch (Exception e)
@@ -311,6 +310,7 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        DbConn.Close();
                     }
                 }
 

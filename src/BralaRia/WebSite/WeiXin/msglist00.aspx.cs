@@ -98,7 +98,13 @@ namespace BralaRia.WebSite.WeiXin
 
             if (tositeid.Text.Trim() != "")
             {
-                strWhere += " and siteid=" + long.Parse(tositeid.Text.Trim());
+                long tosite;
+                if (!long.TryParse(tositeid.Text.Trim(), out tosite))
+                {
+                    MessageBox.Show(this, "请在网站ID处输入数值！");
+                    return;
+                }
+                strWhere += " and siteid=" + tosite;
             }
 
             if (title.Text.Trim() != "")
@@ -158,16 +164,15 @@ namespace BralaRia.WebSite.WeiXin
 
                 if (arrID != null && arrID.Length > 0)
                 {
+                    SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
                         for (int i = 0; i < arrID.Length; i++)
                         {
                             SqlCommand cmd = new SqlCommand("delete from wap_weixin_msglist where  id= " + long.Parse(arrID[i]), conn);
                             cmd.ExecuteNonQuery();
                         }
-                        conn.Close();
                     }
                     catch (System.Exception ex)
                     {
@@ -175,9 +180,10 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        conn.Close();
                     }
 
-                    MessageBox.Show(this, "删除成功！");
+                    MessageBox.Show(this, strError == "" ? "删除成功！" : strError);
                     bindData();
                 }
             }
@@ -270,20 +276,20 @@ namespace BralaRia.WebSite.WeiXin
                 string[] arrID = Shis.Split(',');
                 if (arrID != null && arrID.Length > 0)
                 {
+                    SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                     try
                     {
-                        SqlConnection conn = new SqlConnection(PubConstant.GetConnectionString(InstanceName));
                         conn.Open();
                         for (int i = 0; i < arrID.Length; i++)
                         {
-                            SqlCommand cmd0 = new SqlCommand("update wap_weixin_msglist set defaulttype=0 where defaulttype=1 and siteid=" + SiteId, conn);
+                            SqlCommand cmd0 = new SqlCommand("update wap_weixin_msglist set defaulttype=0 where defaulttype=1 and siteid=(select siteid from wap_weixin_msglist where id=@id)", conn);
+                            cmd0.Parameters.AddWithValue("@id", arrID[i].ToString());
                             cmd0.ExecuteNonQuery();
-                            SqlCommand cmd = new SqlCommand("update wap_weixin_msglist set defaulttype=1 where id=@id and siteid=" + SiteId, conn);
+                            SqlCommand cmd = new SqlCommand("update wap_weixin_msglist set defaulttype=1 where id=@id", conn);
                             cmd.Parameters.AddWithValue("@id", arrID[i].ToString());
                             cmd.ExecuteNonQuery();
                             break;
                         }
-                        conn.Close();
 
                         strError = "设置默认回复消息成功!";
                     }
@@ -293,6 +299,7 @@ namespace BralaRia.WebSite.WeiXin
                     }
                     finally
                     {
+                        conn.Close();
                     }
 
                 }
