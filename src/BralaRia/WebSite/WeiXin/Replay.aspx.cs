@@ -97,7 +97,7 @@ namespace BralaRia.WebSite.WeiXin
                 wap_weixin_ReceiveMsg_Model Vo = BLL.GetModel(long.Parse(id));
                 if (Vo == null)
                     return "您正在查看消息ID:" + id + "的记录不存在！";
-                if (Vo != null && Vo.siteid.ToString() != this.SiteId)
+                if (Vo.siteid.ToString() != this.SiteId)
                     return "您正在查看消息ID:" + id + "的记录不是您网站的，无权管理！";
                 weixinID = Vo.weixinID;
                 nickname = Vo.nickname;
