@@ -85,10 +85,10 @@ namespace WeiXinWeb.WeiXin
             if (requestMessage.Content.StartsWith("密码"))
             {
                 string userid = "";
-                string s = "";
-                s = requestMessage.Content.Replace("+", "").Replace("密码", "");
+                string newPassword = "";
+                newPassword = requestMessage.Content.Replace("+", "").Replace("密码", "");
                 var responseMessage = CreateResponseMessage<ResponseMessageText>();
-                if (s.Trim() == "")
+                if (newPassword.Trim() == "")
                 {
                     responseMessage.Content = "您好，重置密码格式错误，正确的是输入：密码+XXXX （XXXX为您的密码，+可以不输入）";
                 }
@@ -104,9 +104,9 @@ namespace WeiXinWeb.WeiXin
                     {
                         BralaRia.ClassManager.BLL.user_BLL bll = new BralaRia.ClassManager.BLL.user_BLL(InstanceName);
                         userid = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
-                        string sqlCmd = "update [user] set password='" + PubConstant.md5(s) + "' where siteid=" + SiteId() + " and userid=" + userid;
+                        string sqlCmd = "update [user] set password='" + PubConstant.md5(newPassword) + "' where siteid=" + SiteId() + " and userid=" + userid;
                         bll.UpdateSQL(sqlCmd);
-                        responseMessage.Content = "您好，重置密码成功。您的会员ID：" + userid + "，您的密码：" + s + " \r\n <a href=\"" +
+                        responseMessage.Content = "您好，重置密码成功。您的会员ID：" + userid + "，您的密码：" + newPassword + " \r\n <a href=\"" +
                    rVo.http_start + "waplogin.aspx?siteid=" + rVo.siteid + "\">点击此登录</a> ";
                     }
                 }
@@ -114,10 +114,10 @@ namespace WeiXinWeb.WeiXin
             }
             else if (requestMessage.Content == "帐号" || requestMessage.Content == "账号")
             {
-                string s = "";
+                string userid = "";
                 var responseMessage = CreateResponseMessage<ResponseMessageText>();
                 BralaRia.ClassManager.BLL.user_BLL bll = new BralaRia.ClassManager.BLL.user_BLL(InstanceName);
-                s = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
+                userid = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
                 if (KL_Weixin_Reg_Open == "1")
                 {
                     responseMessage.Content = "管理员已关闭自动注册功能，请 <a href=\"" +
@@ -127,8 +127,8 @@ namespace WeiXinWeb.WeiXin
                 else
                 {
 
-                    responseMessage.Content = "您的会员ID：" + s + "，首次默认密码为：" + BralaRia.ClassManager.Tool.WapTool.right(requestMessage.FromUserName, 4) + " \r\n <a href=\"" +
-                         rVo.http_start + "waplogin.aspx?siteid=" + rVo.siteid + "&logname=" + s + "&logpass=" + BralaRia.ClassManager.Tool.WapTool.right(requestMessage.FromUserName, 4) + "\">点击此登录</a> (重置密码或忘记密码可回复“密码+XXXX”进行重置)";
+                    responseMessage.Content = "您的会员ID：" + userid + "，首次默认密码为：" + BralaRia.ClassManager.Tool.WapTool.right(requestMessage.FromUserName, 4) + " \r\n <a href=\"" +
+                         rVo.http_start + "waplogin.aspx?siteid=" + rVo.siteid + "&logname=" + userid + "&logpass=" + BralaRia.ClassManager.Tool.WapTool.right(requestMessage.FromUserName, 4) + "\">点击此登录</a> (重置密码或忘记密码可回复“密码+XXXX”进行重置)";
 
                 }
                 return responseMessage;

@@ -38,14 +38,14 @@ namespace WeiXinWeb.WeiXin
 
             vo.http_start = "http://" + Request.ServerVariables["HTTP_HOST"] + "/";
 
-            BralaRia.ClassManager.BLL.wap_weixin_Config_BLL bllb = new BralaRia.ClassManager.BLL.wap_weixin_Config_BLL(InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_Config_Model mod1 = new BralaRia.ClassManager.Model.wap_weixin_Config_Model();
-            mod1 = bllb.GetModel(siteid);
+            BralaRia.ClassManager.BLL.wap_weixin_Config_BLL configBLL = new BralaRia.ClassManager.BLL.wap_weixin_Config_BLL(InstanceName);
+            BralaRia.ClassManager.Model.wap_weixin_Config_Model configVo = new BralaRia.ClassManager.Model.wap_weixin_Config_Model();
+            configVo = configBLL.GetModel(siteid);
             // With no config row for the site, the built-in "weixin" token stays in use for
             // signature checks.
-            if (mod1 != null)
+            if (configVo != null)
             {
-                Token = mod1.token;
+                Token = configVo.token;
             }
             if (Request.HttpMethod == "GET")
             {

@@ -128,10 +128,10 @@ namespace BralaRia.WebSite.WeiXin
         {
             string strError = "";
 
-            string Shis = GetRequestValue("hidHangBiaoShis");
-            if (Shis != "")
+            string hidHangBiaoShi = GetRequestValue("hidHangBiaoShis");
+            if (hidHangBiaoShi != "")
             {
-                string[] arrID = Shis.Split(',');
+                string[] arrID = hidHangBiaoShi.Split(',');
 
                 if (arrID != null && arrID.Length > 0)
                 {

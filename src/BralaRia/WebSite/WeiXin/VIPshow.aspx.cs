@@ -23,13 +23,13 @@ namespace BralaRia.WebSite.WeiXin
 
             weixinID = siteid+weixinID;
 
-            BralaRia.ClassManager.BLL.wap_weixin_PlugConfig_BLL waptoolBLL = new BralaRia.ClassManager.BLL.wap_weixin_PlugConfig_BLL(_InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_PlugConfig_Model wappostModel = waptoolBLL.GetModel("types='vipcard' and siteid=" + siteid);
-            if (wappostModel != null)
+            BralaRia.ClassManager.BLL.wap_weixin_PlugConfig_BLL plugConfigBLL = new BralaRia.ClassManager.BLL.wap_weixin_PlugConfig_BLL(_InstanceName);
+            BralaRia.ClassManager.Model.wap_weixin_PlugConfig_Model plugConfigModel = plugConfigBLL.GetModel("types='vipcard' and siteid=" + siteid);
+            if (plugConfigModel != null)
             {
-                cardNum = WapTool.getArryString(wappostModel.config, '╁', 0);
-                cardInfo = WapTool.getArryString(wappostModel.config, '╁', 1);
-                cardImg = WapTool.getArryString(wappostModel.config, '╁', 2);
+                cardNum = WapTool.getArryString(plugConfigModel.config, '╁', 0);
+                cardInfo = WapTool.getArryString(plugConfigModel.config, '╁', 1);
+                cardImg = WapTool.getArryString(plugConfigModel.config, '╁', 2);
             }
 
             BralaRia.ClassManager.BLL.user_BLL userBLL = new BralaRia.ClassManager.BLL.user_BLL(_InstanceName);
@@ -41,11 +41,11 @@ namespace BralaRia.WebSite.WeiXin
             if(!WapTool.IsNumeric(cardNum))
                 cardNum = "4";
 
-            string ss = "0000000000";
+            string zeros = "0000000000";
             int i = cardNum.Length - getuserid.Length;
             if (i > 0)
             {
-                getuserid = WapTool.left(ss, i) + getuserid;
+                getuserid = WapTool.left(zeros, i) + getuserid;
             }
 			
 			if(cardImg=="")

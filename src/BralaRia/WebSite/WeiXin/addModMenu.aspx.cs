@@ -169,7 +169,7 @@ namespace BralaRia.WebSite.WeiXin
                 vo_1.makeID = long.Parse(UserID);
                 bll.Add(vo_1);
                 List<SingleButton> subButtonList1 = new List<SingleButton>();
-                int d1 = 0;
+                int subButtonCount1 = 0;
                 for (int i = 0; i < 5; i++)
                 {
                     if (name1[i].Trim() != "")
@@ -200,7 +200,7 @@ namespace BralaRia.WebSite.WeiXin
                         vo.typeValue = typevalue1[i];
                         vo.addtime = System.DateTime.Now;
                         vo.makeID = long.Parse(UserID);
-                        d1++;
+                        subButtonCount1++;
                         bll.Add(vo);
                     }
                 }
@@ -224,7 +224,7 @@ namespace BralaRia.WebSite.WeiXin
                 vo_2.makeID = long.Parse(UserID);
                 bll.Add(vo_2);
                 List<SingleButton> subButtonList2 = new List<SingleButton>();
-                int d2 = 0;
+                int subButtonCount2 = 0;
                 for (int i = 0; i < 5; i++)
                 {
                     if (name2[i].Trim() != "")
@@ -255,7 +255,7 @@ namespace BralaRia.WebSite.WeiXin
                         vo.typeValue = typevalue2[i];
                         vo.addtime = System.DateTime.Now;
                         vo.makeID = long.Parse(UserID);
-                        d2++;
+                        subButtonCount2++;
                         bll.Add(vo);
                     }
                 }
@@ -279,7 +279,7 @@ namespace BralaRia.WebSite.WeiXin
                 vo_3.makeID = long.Parse(UserID);
                 bll.Add(vo_3);
                 List<SingleButton> subButtonList3 = new List<SingleButton>();
-                int d3 = 0;
+                int subButtonCount3 = 0;
                 for (int i = 0; i < 5; i++)
                 {
                     if (name3[i].Trim() != "")
@@ -310,7 +310,7 @@ namespace BralaRia.WebSite.WeiXin
                         vo.typeValue = typevalue3[i];
                         vo.addtime = System.DateTime.Now;
                         vo.makeID = long.Parse(UserID);
-                        d3++;
+                        subButtonCount3++;
                         bll.Add(vo);
                     }
                 }
@@ -324,7 +324,7 @@ namespace BralaRia.WebSite.WeiXin
                 List<BaseButton> buttonList = new List<BaseButton>();
                 SubButton subButton = new SubButton();
 
-                if (d1 > 0)
+                if (subButtonCount1 > 0)
                 {
                     subButton.name = name_1;
                     subButton.sub_button = subButtonList1;
@@ -350,7 +350,7 @@ namespace BralaRia.WebSite.WeiXin
                     }
                 }
                 SubButton subButton2 = new SubButton();
-                if (d2 > 0)
+                if (subButtonCount2 > 0)
                 {
                     subButton2.name = name_2;
                     subButton2.sub_button = subButtonList2;
@@ -377,7 +377,7 @@ namespace BralaRia.WebSite.WeiXin
                 }
 
                 SubButton subButton3 = new SubButton();
-                if (d3 > 0)
+                if (subButtonCount3 > 0)
                 {
                     subButton3.name = name_3;
                     subButton3.sub_button = subButtonList3;

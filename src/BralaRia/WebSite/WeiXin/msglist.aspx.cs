@@ -126,11 +126,11 @@ namespace BralaRia.WebSite.WeiXin
                 this.ViewState["OrderType"] = OrderType;
             }
 
-            BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL ExF = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
-            long count = ExF.GetListCount(strWhere);
+            BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL bll = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
+            long count = bll.GetListCount(strWhere);
             AspNetPager1.RecordCount = Convert.ToInt32(count);
             AspNetPager1.PageSize = Convert.ToInt32(PageSize);
-            DataGrid1.DataSource = ExF.GetList(AspNetPager1.PageSize, AspNetPager1.CurrentPageIndex, strWhere, "", OrderCommand, count, Convert.ToInt32(OrderType));
+            DataGrid1.DataSource = bll.GetList(AspNetPager1.PageSize, AspNetPager1.CurrentPageIndex, strWhere, "", OrderCommand, count, Convert.ToInt32(OrderType));
             DataGrid1.DataBind();
 
             tb_pagecount.Text = AspNetPager1.PageSize.ToString();
