@@ -35,8 +35,7 @@ namespace WeiXinWeb.WeiXin
         {
             SaveUserInfo(requestMessage.FromUserName);
             BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL bll = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = new BralaRia.ClassManager.Model.wap_weixin_MsgList_Model();
-            model = bll.GetModel(" siteid=" + SiteId() + " and defaultType=1 order by id desc");
+            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = bll.GetModel(" siteid=" + SiteId() + " and defaultType=1 order by id desc");
             if (model != null)
             {
                 if (model.msgType == 0)
@@ -50,8 +49,7 @@ namespace WeiXinWeb.WeiXin
 
                     var responseMessage =
                     CreateResponseMessage<ResponseMessageNews>();
-                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = new List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model>();
-                    modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
+                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
                     List<Article> articlelist = new List<Article>();
                     for (int i = 0; i < modlist.Count; i++)
                     {
@@ -84,9 +82,7 @@ namespace WeiXinWeb.WeiXin
             SaveMessage(requestMessage.FromUserName, "", requestMessage.Content, "0");
             if (requestMessage.Content.StartsWith("密码"))
             {
-                string userid = "";
-                string newPassword = "";
-                newPassword = requestMessage.Content.Replace("+", "").Replace("密码", "");
+                string newPassword = requestMessage.Content.Replace("+", "").Replace("密码", "");
                 var responseMessage = CreateResponseMessage<ResponseMessageText>();
                 if (newPassword.Trim() == "")
                 {
@@ -103,7 +99,7 @@ namespace WeiXinWeb.WeiXin
                     else
                     {
                         BralaRia.ClassManager.BLL.user_BLL bll = new BralaRia.ClassManager.BLL.user_BLL(InstanceName);
-                        userid = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
+                        string userid = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
                         string sqlCmd = "update [user] set password='" + PubConstant.md5(newPassword) + "' where siteid=" + SiteId() + " and userid=" + userid;
                         bll.UpdateSQL(sqlCmd);
                         responseMessage.Content = "您好，重置密码成功。您的会员ID：" + userid + "，您的密码：" + newPassword + " \r\n <a href=\"" +
@@ -114,10 +110,9 @@ namespace WeiXinWeb.WeiXin
             }
             else if (requestMessage.Content == "帐号" || requestMessage.Content == "账号")
             {
-                string userid = "";
                 var responseMessage = CreateResponseMessage<ResponseMessageText>();
                 BralaRia.ClassManager.BLL.user_BLL bll = new BralaRia.ClassManager.BLL.user_BLL(InstanceName);
-                userid = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
+                string userid = bll.isHasExistUserName(rVo.siteid + requestMessage.FromUserName);
                 if (KL_Weixin_Reg_Open == "1")
                 {
                     responseMessage.Content = "管理员已关闭自动注册功能，请 <a href=\"" +
@@ -136,8 +131,7 @@ namespace WeiXinWeb.WeiXin
             else
             {
                 BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL bll = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
-                BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = new BralaRia.ClassManager.Model.wap_weixin_MsgList_Model();
-                model = bll.GetModel(" siteid=" + SiteId() + " and keyword like '%," + SqlText(requestMessage.Content) + ",%' order by id desc");
+                BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = bll.GetModel(" siteid=" + SiteId() + " and keyword like '%," + SqlText(requestMessage.Content) + ",%' order by id desc");
                 if (model == null)
                 {
                     model = bll.GetModel(" siteid=" + SiteId() + " and defaultType=2 order by id desc");
@@ -154,8 +148,7 @@ namespace WeiXinWeb.WeiXin
                     {
                         var responseMessage =
                         CreateResponseMessage<ResponseMessageNews>();
-                        List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = new List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model>();
-                        modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
+                        List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
                         List<Article> articlelist = new List<Article>();
                         for (int i = 0; i < modlist.Count; i++)
                         {
@@ -186,8 +179,7 @@ namespace WeiXinWeb.WeiXin
             SaveMessage(weixinID, nickname, "<a href=\"" + requestMessage.PicUrl + "\" target=\"_blank\"><img src=\"" + requestMessage.PicUrl + "\" alt=\"图片\"  border=\"0\" width=\"133\" height=\"188\"/></a>", "1");
 
             BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL bll = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = new BralaRia.ClassManager.Model.wap_weixin_MsgList_Model();
-            model = bll.GetModel(" siteid=" + SiteId() + " and keyword like '%,图片,%' order by id desc");
+            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = bll.GetModel(" siteid=" + SiteId() + " and keyword like '%,图片,%' order by id desc");
             if (model == null)
             {
                 model = bll.GetModel(" siteid=" + SiteId() + " and defaultType=2 order by id desc");
@@ -205,8 +197,7 @@ namespace WeiXinWeb.WeiXin
 
                     var responseMessage =
                     CreateResponseMessage<ResponseMessageNews>();
-                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = new List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model>();
-                    modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
+                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
                     List<Article> articlelist = new List<Article>();
                     for (int i = 0; i < modlist.Count; i++)
                     {
@@ -292,8 +283,7 @@ namespace WeiXinWeb.WeiXin
         {
             SaveMessage(requestMessage.FromUserName, "", "语音信息:" + requestMessage.Recognition + "," + requestMessage.MediaId, "2");
             BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL bll = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = new BralaRia.ClassManager.Model.wap_weixin_MsgList_Model();
-            model = bll.GetModel(" siteid=" + SiteId() + " and keyword like '%,语音,%' order by id desc");
+            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = bll.GetModel(" siteid=" + SiteId() + " and keyword like '%,语音,%' order by id desc");
             if (model == null)
             {
                 model = bll.GetModel(" siteid=" + SiteId() + " and defaultType=2 order by id desc");
@@ -311,8 +301,7 @@ namespace WeiXinWeb.WeiXin
 
                     var responseMessage =
                     CreateResponseMessage<ResponseMessageNews>();
-                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = new List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model>();
-                    modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
+                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
                     List<Article> articlelist = new List<Article>();
                     for (int i = 0; i < modlist.Count; i++)
                     {
@@ -338,8 +327,7 @@ namespace WeiXinWeb.WeiXin
         {
             SaveUserInfo(requestMessage.FromUserName);
             BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL bll = new BralaRia.ClassManager.BLL.wap_weixin_MsgList_BLL(InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = new BralaRia.ClassManager.Model.wap_weixin_MsgList_Model();
-            model = bll.GetModel(" siteid=" + SiteId() + " and id =" + long.Parse(requestMessage.EventKey));
+            BralaRia.ClassManager.Model.wap_weixin_MsgList_Model model = bll.GetModel(" siteid=" + SiteId() + " and id =" + long.Parse(requestMessage.EventKey));
             if (model == null)
             {
                 model = bll.GetModel(" siteid=" + SiteId() + " and defaultType=2 order by id desc");
@@ -357,8 +345,7 @@ namespace WeiXinWeb.WeiXin
 
                     var responseMessage =
                     CreateResponseMessage<ResponseMessageNews>();
-                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = new List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model>();
-                    modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
+                    List<BralaRia.ClassManager.Model.wap_weixin_MsgList_Model> modlist = Layout.GetPicMsgListVo(model.title, model.description, model.picUrl, model.url);
                     List<Article> articlelist = new List<Article>();
                     for (int i = 0; i < modlist.Count; i++)
                     {
@@ -421,9 +408,8 @@ namespace WeiXinWeb.WeiXin
             string sex = "0";
             try
             {
-                BralaRia.ClassManager.Model.wap_weixin_Config_Model Configmodel = new BralaRia.ClassManager.Model.wap_weixin_Config_Model();
                 BralaRia.ClassManager.BLL.wap_weixin_Config_BLL Configbll = new BralaRia.ClassManager.BLL.wap_weixin_Config_BLL(InstanceName);
-                Configmodel = Configbll.GetModel(rVo.siteid);
+                BralaRia.ClassManager.Model.wap_weixin_Config_Model Configmodel = Configbll.GetModel(rVo.siteid);
                 Senparc.Weixin.MP.Entities.AccessTokenResult result = Senparc.Weixin.MP.CommonAPIs.CommonApi.GetToken(Configmodel.AppId, Configmodel.AppSecret, "client_credential");
                 Senparc.Weixin.MP.AdvancedAPIs.UserInfoJson UserInfoModel = Senparc.Weixin.MP.AdvancedAPIs.User.Info(result.access_token, weixinID.Substring(rVo.siteid.Length));
                 if (UserInfoModel != null)

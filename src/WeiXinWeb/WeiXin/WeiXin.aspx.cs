@@ -39,8 +39,7 @@ namespace WeiXinWeb.WeiXin
             vo.http_start = "http://" + Request.ServerVariables["HTTP_HOST"] + "/";
 
             BralaRia.ClassManager.BLL.wap_weixin_Config_BLL configBLL = new BralaRia.ClassManager.BLL.wap_weixin_Config_BLL(InstanceName);
-            BralaRia.ClassManager.Model.wap_weixin_Config_Model configVo = new BralaRia.ClassManager.Model.wap_weixin_Config_Model();
-            configVo = configBLL.GetModel(siteid);
+            BralaRia.ClassManager.Model.wap_weixin_Config_Model configVo = configBLL.GetModel(siteid);
             // With no config row for the site, the built-in "weixin" token stays in use for
             // signature checks.
             if (configVo != null)
