@@ -75,7 +75,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                err = ex.Message.ToString();
+                err = ex.Message;
             }
             return err;
         }
@@ -99,7 +99,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                err = ex.Message.ToString();
+                err = ex.Message;
             }
             return err;
         }

@@ -76,7 +76,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }
@@ -148,7 +148,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }

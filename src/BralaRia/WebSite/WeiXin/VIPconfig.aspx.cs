@@ -63,7 +63,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }
@@ -92,7 +92,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }

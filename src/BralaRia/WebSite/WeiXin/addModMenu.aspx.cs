@@ -137,7 +137,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (System.Exception ce)
             {
-                strErr = ce.Message.ToString();
+                strErr = ce.Message;
             }
             return strErr;
         }
@@ -427,7 +427,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (System.Exception ce)
             {
-                strErr = ce.Message.ToString();
+                strErr = ce.Message;
             }
             return strErr;
         }

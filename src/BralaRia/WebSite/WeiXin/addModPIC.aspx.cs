@@ -88,7 +88,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }
@@ -195,7 +195,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }

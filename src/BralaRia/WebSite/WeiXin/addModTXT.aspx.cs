@@ -79,7 +79,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (System.Exception ce)
             {
-                strErr = ce.Message.ToString();
+                strErr = ce.Message;
             }
             return strErr;
         }
@@ -139,7 +139,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (System.Exception ce)
             {
-                strErr = ce.Message.ToString();
+                strErr = ce.Message;
             }
             return strErr;
         }

@@ -80,7 +80,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }
@@ -117,7 +117,7 @@ namespace BralaRia.WebSite.WeiXin
             }
             catch (Exception ex)
             {
-                r = ex.Message.ToString();
+                r = ex.Message;
             }
             return r;
         }

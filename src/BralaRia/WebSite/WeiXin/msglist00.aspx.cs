@@ -283,10 +283,10 @@ namespace BralaRia.WebSite.WeiXin
                         for (int i = 0; i < arrID.Length; i++)
                         {
                             SqlCommand cmd0 = new SqlCommand("update wap_weixin_msglist set defaulttype=0 where defaulttype=1 and siteid=(select siteid from wap_weixin_msglist where id=@id)", conn);
-                            cmd0.Parameters.AddWithValue("@id", arrID[i].ToString());
+                            cmd0.Parameters.AddWithValue("@id", arrID[i]);
                             cmd0.ExecuteNonQuery();
                             SqlCommand cmd = new SqlCommand("update wap_weixin_msglist set defaulttype=1 where id=@id", conn);
-                            cmd.Parameters.AddWithValue("@id", arrID[i].ToString());
+                            cmd.Parameters.AddWithValue("@id", arrID[i]);
                             cmd.ExecuteNonQuery();
                             break;
                         }
