@@ -1,5 +1,0 @@
-using BralaRia.WebSite.ExUtility;
-
-namespace BralaRia.WebSite.WeiXin
-{
-}
